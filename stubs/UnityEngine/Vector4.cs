@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine's Vector4 (the engine cannot be had here): four floats, made from a
+// Vector3 (w = 0) when handed to shaders.
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Vector4
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
+	}
+}
