@@ -208,7 +208,7 @@ namespace WeldeMex.UI {
             bool allPlayersReady = true;
             bool enoughPlayersForMode = MonoSingleton<GameController>.I.MatchConfigManager.HasEnoughPlayersForThisMode();
             if (allPlayersReady && enoughPlayersForMode) {
-                MonoSingleton<UIManager>.I.ShowMenu(UIMenuType.PlayMatch, updateLastSetAsPrevious: false);
+                MonoSingleton<UIManager>.I.ShowMenu(UIMenuType.PlayMatch);
             }
         }
     }
