@@ -220,13 +220,14 @@ namespace WeldeMex.UI {
                         var selectedArena = MonoSingleton<GameController>.I.MatchConfig.arenaConfig;
                         // Continue from arena selection is blocked when the arena is not unlocked
                         // (premium signal) or is locked in this build (locked signal); both are
-                        // sent to player One and OnActionPerformed is skipped.
+                        // sent to the main player and OnActionPerformed is skipped.
+                        var mainPlayer = MonoSingleton<GameController>.I.ConnectionsManager.GetMainPlayerConfig().PlayerNumber;
                         if (!MonoSingleton<GameController>.I.UnlockData.IsArenaUnlocked(selectedArena)) {
-                            MonoSingleton<UIRemoteNavigationManager>.I.SendElementPremium(PlayerNumber.One);
+                            MonoSingleton<UIRemoteNavigationManager>.I.SendElementPremium(mainPlayer);
                             return;
                         }
                         if (selectedArena.lockedInBuild) {
-                            MonoSingleton<UIRemoteNavigationManager>.I.SendElementLocked(PlayerNumber.One);
+                            MonoSingleton<UIRemoteNavigationManager>.I.SendElementLocked(mainPlayer);
                             return;
                         }
                     }
@@ -262,6 +263,7 @@ namespace WeldeMex.UI {
         private UIMenuType GetBackTarget(UIMenuType menuType) {
             UIMenuType targetType = UIMenuType.NONE;
             switch (menuType) {
+                case UIMenuType.Logo:
                 case UIMenuType.SplashScreen: {
                     targetType = UIMenuType.NONE;
                     break;
@@ -308,7 +310,6 @@ namespace WeldeMex.UI {
                     break;
                 }
                 default:
-                    // Logo has no case in the back map, so Back from it throws.
                     throw new ArgumentOutOfRangeException("menuType", menuType, null);
             }
             return targetType;

@@ -256,9 +256,11 @@ namespace WeldeMex.UI {
                         UITeamSlot jSlot = slotList[j];
                         if (!jSlot.IsOccupied) {
                             jSlot.AssignPlayer(iSlot.OccupyingPlayer);
-                            // RemovePlayer also clears the old slot's ready marker, and
-                            // AssignPlayer does not set one, so a player who is moved up loses the
-                            // ready icon even though states still says ready.
+                            // RemovePlayer also clears the old slot's ready marker, so it is
+                            // carried over to the new slot first.
+                            if (iSlot.IsPlayerReady) {
+                                jSlot.ReadyPlayer();
+                            }
                             iSlot.RemovePlayer();
                             break;
                         }
