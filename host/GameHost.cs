@@ -1,6 +1,7 @@
 // The host's side of the engine: Boot starts the game as pressing play in Unity does (a fresh
 // engine and fresh game statics, the project's scenes and assets, the first scene loaded, the
-// phone platform ready), and Execute carries out one line of the host's protocol.
+// phone platform ready unless a test raises that itself), and Execute carries out one line of the
+// host's protocol.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,7 +23,7 @@ namespace Host
 		static TextWriter output = Console.Out;
 		static List<(FieldInfo field, object value)> statics;
 
-		public static void Boot(string scene = "MenuScene")
+		public static void Boot(string scene = "MenuScene", bool ready = true)
 		{
 			Engine.Reset();
 			ResetGameStatics();
@@ -34,7 +35,7 @@ namespace Host
 			Scenes.Register();
 			SceneManager.LoadScene(scene);
 			Engine.Frame();
-			if (AirConsole.instance) AirConsole.instance.SimulateReady();
+			if (ready && AirConsole.instance) AirConsole.instance.SimulateReady();
 		}
 
 		/// <summary>One protocol line: connect DEVICE NICKNAME, disconnect DEVICE, send DEVICE JSON,
