@@ -202,7 +202,12 @@ namespace Host
 			float x, float y, float w, float h, float dx, float dy, Action<AttackPart> part = null)
 		{
 			GameObject root = Prefab(name);
-			Attack attack = root.Add<Attack>(a => a.trigger = new AttackTrigger { direction = dir, inAir = air, charged = charged });
+			Attack attack = root.Add<Attack>(a =>
+			{
+				a.trigger = new AttackTrigger { direction = dir, inAir = air, charged = charged };
+				// A charged attack shows its charge (the fighter's pose and tint) while held.
+				if (charged) a.chargingAnimation = Clip(name + "-Charge");
+			});
 			AttackPart p = Go(name + "-1", root.transform).Add<AttackPart>(ap =>
 			{
 				ap.duration = duration;
@@ -225,8 +230,9 @@ namespace Host
 			return attack;
 		}
 
-		/// <summary>The fighter: mover and life on the root, the body that turns with its facing
-		/// (model, trail, collision corners, attacks), and the hurtbox.</summary>
+		/// <summary>The fighter: mover, life, animator and colorer on the root (ActorsController asks
+		/// the root for the colorer), the body that turns with its facing (model, trail, collision
+		/// corners, attacks), and the hurtbox.</summary>
 		static ActorMover Fighter()
 		{
 			GameObject root = Prefab("Fighter");
@@ -244,14 +250,14 @@ namespace Host
 			mover.headTrForward = Go("HeadForward", body.transform, x: 0.4f, y: 1.8f).transform;
 			mover.headTrBack = Go("HeadBack", body.transform, x: -0.4f, y: 1.8f).transform;
 			ActorAttackHandler attacks = Go("Attacks", body.transform).Add<ActorAttackHandler>();
-			body.Add<ActorAnimator>(a =>
+			root.Add<ActorAnimator>(a =>
 			{
 				a.actorMover = mover;
 				a.attackHandler = attacks;
 				a.dummyClip1 = Clip("Custom1");
 				a.dummyClip2 = Clip("Custom2");
 			});
-			body.Add<ActorColorer>(c =>
+			root.Add<ActorColorer>(c =>
 			{
 				c.tintOutOfControl = new TintColor { On = true, color = Color.white };
 				c.tintOutOfJumps = new TintColor { On = true, color = Color.gray, applyToActor = 0.3f };
@@ -287,8 +293,9 @@ namespace Host
 			return orb;
 		}
 
-		/// <summary>The power an orb gives, with its orb material and the orb's idle effect
-		/// ("Orb-&lt;type&gt;", a custom effect the orb needs to loop).</summary>
+		/// <summary>The power an orb gives, with its orb material, the orb's idle effect
+		/// ("Orb-&lt;type&gt;", a custom effect the orb needs to loop) and the fighter's look while
+		/// it lasts.</summary>
 		static void Power<T>(PowerOrbConfig orb, float seconds, Action<T> init) where T : PowerBehaviour
 		{
 			string type = orb.powerType.ToString();
@@ -303,6 +310,7 @@ namespace Host
 				init?.Invoke(p);
 			});
 			Resources.Register("Prefabs/PowerBehaviours/" + type + "-PowerBehaviour", root);
+			Resources.Register("Powers/" + type, Mat("Power-" + type));
 
 			GameObject vfx = Prefab("Orb-" + type);
 			vfx.Add<VfxClip>();

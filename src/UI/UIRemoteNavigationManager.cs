@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using NDream.AirConsole;
 using UnityEngine;
 using WeldeMex.Air;
 
@@ -225,8 +226,16 @@ namespace WeldeMex.UI {
             get { return AirConsoleMessagesManager.IsPremiumEnabled; }
         }
 
+        /// <summary>
+        /// Every phone without a slot (gone or waiting) holds connection -1, where PlayerNickname
+        /// would find the first such record; that player is named from its own device instead.
+        /// </summary>
         public string GetPlayerName(PlayerNumber plNumber) {
-            return AirConsoleMessagesManager.PlayerNickname(GetConnectionIndex(plNumber));
+            PlayerConfig plConfig = MonoSingleton<GameController>.I.ConnectionsManager.GetPlayerConfig(plNumber);
+            if (plConfig.ConnectionIndex == -1) {
+                return AirConsole.instance.GetNickname(plConfig.DeviceID);
+            }
+            return AirConsoleMessagesManager.PlayerNickname(plConfig.ConnectionIndex);
         }
 
         /// <summary>
