@@ -83,6 +83,9 @@ namespace Host
 			Switch("Music", settings).Add<UIToggleMusic>(s => s.iconUI = Img("Icon", s));
 			Switch("Sound", settings).Add<UIToggleSound>(s => s.iconUI = Img("Icon", s));
 			MenuBtn("Settings-Back", settings, UIMenuActionType.Back);
+			// Active in the scene, so its toggles hear phone settings from the start; UIManager
+			// hides every menu at its Start.
+			settings.gameObject.SetActive(true);
 
 			UIMenu location = Page<UIMenu>(t, UIMenuType.LocationSelection);
 			UIArenaInfo info = Ui("ArenaInfo", location).Add<UIArenaInfo>();

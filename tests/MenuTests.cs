@@ -158,7 +158,8 @@ namespace Tests
 		[Fact]
 		public void OnlyTheMainPhoneChangesSettings()
 		{
-			var play = new Play().ToMainMenu(2).Send(1, "change_page", "Settings").Do("wait 1");
+			// From the main menu: the settings screen need not have been shown.
+			var play = new Play().ToMainMenu(2);
 			int sent = play.SentTo(2).Count;
 			play.Send(2, "change_setting", "Music").Send(2, "change_setting", "Sound");
 			Assert.Equal(sent, play.SentTo(2).Count);
