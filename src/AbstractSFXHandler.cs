@@ -32,8 +32,9 @@ namespace WeldeMex
             {
                 if (mainSource == null)
                 {
+                    // A loop's source is not the main one, or a plain clip would take over the loop.
                     mainSource = GetComponent<AudioSource>();
-                    if (mainSource == null)
+                    if (mainSource == null || loopSources.ContainsValue(mainSource))
                     {
                         mainSource = gameObject.AddComponent<AudioSource>();
                     }

@@ -23,8 +23,8 @@ namespace WeldeMex
         }
 
         /// <summary>
-        /// A free copy, moved back under the pool. Copies destroyed with whatever they were
-        /// attached to are dropped.
+        /// A free copy, moved back under the pool and placed as the prefab is (as a new copy would
+        /// be). Copies destroyed with whatever they were attached to are dropped.
         /// </summary>
         public GameObject Take()
         {
@@ -36,6 +36,9 @@ namespace WeldeMex
                 instances.Add(taken);
             }
             taken.transform.SetParent(transform, false);
+            taken.transform.localPosition = prefab.transform.localPosition;
+            taken.transform.localRotation = prefab.transform.localRotation;
+            taken.transform.localScale = prefab.transform.localScale;
             return taken;
         }
 
