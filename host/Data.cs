@@ -60,7 +60,8 @@ namespace Host
 			};
 			ArenaPrefab(arenas[0], ("Ground", 0, -3, 16, 1, 'G'), ("LedgeL", -4.5f, 0, 4, 0.3f, 'L'), ("LedgeR", 4.5f, 0, 4, 0.3f, 'L'), ("LedgeTop", 0, 2.5f, 3, 0.3f, 'L'));
 			ArenaPrefab(arenas[1], ("Ground", 0, -3, 18, 1, 'G'), ("Raft", 0, 0, 4, 0.3f, 'M'), ("LedgeL", -6, 1.5f, 3, 0.3f, 'L'), ("LedgeR", 6, 1.5f, 3, 0.3f, 'L'));
-			ArenaPrefab(arenas[2], ("Ground", 0, -3, 14, 1, 'G'), ("WallL", -7.5f, -0.5f, 1, 4, 'W'), ("WallR", 7.5f, -0.5f, 1, 4, 'W'), ("Ledge", 0, 0.5f, 4, 0.3f, 'L'));
+			// The ground runs under the walls, so a fighter against a wall does not stand on a corner.
+			ArenaPrefab(arenas[2], ("Ground", 0, -3, 16, 1, 'G'), ("WallL", -7.5f, -0.5f, 1, 4, 'W'), ("WallR", 7.5f, -0.5f, 1, 4, 'W'), ("Ledge", 0, 0.5f, 4, 0.3f, 'L'));
 
 			Unlock = So<UnlockData>("UnlockData", u =>
 			{

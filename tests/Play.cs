@@ -69,19 +69,12 @@ namespace Tests
 			return Send(1, "change_page", "Continue").Do("wait 1");
 		}
 
-		/// <summary>From the main menu: the mode, the first arena, teams (team modes: players
-		/// alternate), fighters 0,1,2.., all ready, then the first match past the controllers screen
-		/// and its countdown.</summary>
+		/// <summary>From the main menu: a mode without teams, the first arena, fighters 0,1,2..,
+		/// all ready, then the first match past the controllers screen and its countdown.</summary>
 		public Play ToMatch(int count, string mode = "Score")
 		{
 			ToMainMenu(count).Send(1, "change_mode", mode).Send(1, "change_page", "Continue").Do("wait 1");
 			Send(1, "change_page", "Continue").Do("wait 1");
-			if (mode == "Teams")
-			{
-				for (int i = 1; i <= count; i++) Send(i, "change_team", ((i - 1) % 2).ToString());
-				for (int i = 1; i <= count; i++) Send(i, "player_ready");
-				Do("wait 1");
-			}
 			for (int i = 1; i <= count; i++) Send(i, "change_fighter", (i - 1).ToString());
 			for (int i = 1; i <= count; i++) Send(i, "player_ready");
 			Do("wait 2");

@@ -47,7 +47,8 @@ namespace UnityEngine
 			}
 
 			// Distance along the (unit) ray to where it enters the box, with the struck side's outward normal.
-			// A ray starting inside hits at once, with the normal against it.
+			// A ray starting inside hits at once, with the normal against it; one that leaves the box
+			// at once (from on a side or a hair inside it, outwards) misses it.
 			public bool Raycast(Vector2 o, Vector2 d, float maxDistance, out double t, out Vector2 normal)
 			{
 				t = 0;
@@ -61,7 +62,7 @@ namespace UnityEngine
 				double enter = double.NegativeInfinity, exit = double.PositiveInfinity;
 				int side = 0;
 				if (!Slab(u, du, 1, ref enter, ref exit, ref side) || !Slab(v, dv, 2, ref enter, ref exit, ref side)) return false;
-				if (enter > exit || exit < 0 || enter > maxDistance) return false;
+				if (enter > exit || exit < 1e-5 || enter > maxDistance) return false;
 				if (enter < 0) return true;
 				t = enter;
 				double s = Math.Sign(det) * Math.Sign(side);
