@@ -28,7 +28,7 @@ namespace UnityEngine
 
 		#region Host API
 		/// <summary>Destroys everything (kept objects and assets too) and clears scenes, resources,
-		/// input, time and coroutines.</summary>
+		/// input, time and coroutines; random numbers start again from seed 0.</summary>
 		public static void Reset()
 		{
 			resetting = true;
@@ -48,6 +48,7 @@ namespace UnityEngine
 			SceneManager.Clear();
 			Input.Clear();
 			Time.Clear();
+			Random.InitState(0);
 			deferring = resetting = false;
 			Exceptions.Clear();
 		}
