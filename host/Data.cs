@@ -46,7 +46,7 @@ namespace Host
 
 			var orbs = new List<PowerOrbConfig>();
 			foreach (PowerType type in new[] { PowerType.Ultimate, PowerType.Speed, PowerType.Strength, PowerType.Shield })
-				orbs.Add(So<PowerOrbConfig>("Orb-" + type, o => { o.powerType = type; o.color = playerColors[orbs.Count + 2]; }));
+				orbs.Add(So<PowerOrbConfig>("Orb-" + type, o => o.powerType = type));
 			Power<UltimatePowerBehaviour>(orbs[0], 8, null);
 			Power<ActorConfigPowerBehaviour>(orbs[1], 10, b => b.modifiedActorConfig = Actor("Speedy", 9, 16, 14, moves));
 			Power<SpawnAttackPowerBehaviour>(orbs[2], 1.5f, b => b.attackPrefab = shockwave);
@@ -260,7 +260,7 @@ namespace Host
 			});
 			root.Add<ActorColorer>(c =>
 			{
-				c.tintOutOfControl = new TintColor { On = true, color = Color.white };
+				c.tintOutOfControl = new TintColor { On = true };
 				c.tintOutOfJumps = new TintColor { On = true, color = Color.gray, applyToActor = 0.3f };
 				c.tintCharging = new TintColor { On = true, color = Color.yellow };
 				c.tintBlocking = new TintColor { On = true, color = Color.cyan };
@@ -281,7 +281,7 @@ namespace Host
 		{
 			GameObject root = Prefab("PowerOrb");
 			PowerOrb orb = root.Add<PowerOrb>();
-			root.Add<OrbLife>(l => l.maxHits = 3);
+			root.Add<OrbLife>();
 			root.Add<OrbVFXHandler>();
 			GameObject visual = Go("Visual", root.transform);
 			visual.Add<MeshRenderer>();
@@ -304,7 +304,6 @@ namespace Host
 			root.Add<T>(p =>
 			{
 				p.powerType = orb.powerType;
-				p.PowerOrbConfig = orb;
 				p.material = Mat("Orb-" + type);
 				p.vfx = "Orb-" + type;
 				p.maxDuration = seconds;
@@ -329,7 +328,6 @@ namespace Host
 			foreach (var b in blocks)
 			{
 				GameObject go = Go(b.name, root.transform, x: b.x, y: b.y);
-				go.layer = LayerMask.NameToLayer("Platform");
 				go.Add<BoxCollider2D>(c => c.size = new Vector2(b.w, b.h));
 				go.Add<Platform>(p =>
 				{

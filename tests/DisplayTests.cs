@@ -39,8 +39,12 @@ namespace Tests
 		public void HudFollowsTheFightThroughTheHost()
 		{
 			var play = new Play().ToMatch(2);
-			play.Do(Play.Pad(1, right: true), "wait 1.3", Play.Pad(1, attack: true), Play.Pad(1), "wait 1");
-			string screen = play.Screen();
+			// The debug overlays, switched on as a developer would.
+			GameObject.Find("Game_Canvas").GetComponentInChildren<ActorDebugger>(true).transform.parent.gameObject.SetActive(true);
+			play.Do(Play.Pad(1, right: true), "wait 1.3", Play.Pad(1, attack: true), Play.Pad(1), "wait 0.5");
+			Assert.Matches("ActorDebugger: <color=green>OnGround</color>.*JumpCount: 0", play.Screen());
+			Assert.Matches("AttackDebugger: .* : Jab", play.Screen());
+			string screen = play.Do("wait 0.5").Screen();
 			Assert.Contains("PlayerName: P2\n  Damage: 6<size=40>%</size>", screen.Replace("\r", ""));
 			Assert.Contains("Name: <color=#FF0000>P1</color>", screen);
 
