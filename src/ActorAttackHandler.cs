@@ -45,16 +45,16 @@ namespace WeldeMex
 			attack.transform.SetParent(transform, false);
 			attack.transform.localPosition = Vector3.zero;
 			attack.Initialise(mover);
-			attack.onStart += HandleAttackStart;
-			attack.onPartStart += HandleAttackPartStart;
+			attack.onStart += a => onAttackStart.Trigger(a);
+			attack.onPartStart += part => onAttackPartStart.Trigger(part);
 			attack.onEnd += HandleAttackEnd;
 			return attack;
 		}
 
 		/// <summary>
 		/// Cancels the main attack and every custom attack still running (so the fighter's
-		/// freezes, blocking and gravity are released and spawned ones are destroyed), then
-		/// returns the own attacks to idle.
+		/// freezes, blocking and gravity are released and spawned ones are destroyed; each leaves
+		/// the list as it ends), then returns the own attacks to idle.
 		/// </summary>
 		public void ResetState()
 		{
@@ -63,27 +63,15 @@ namespace WeldeMex
 			{
 				attack.Cancel();
 			}
-			customAttacks.Clear();
 
 			foreach (Attack attack in attacks)
 			{
 				attack.ResetState();
 			}
-			currentMainAttack = null;
 		}
 		#endregion
 
 		#region EVENTS
-		void HandleAttackStart(Attack attack)
-		{
-			onAttackStart.Trigger(attack);
-		}
-
-		void HandleAttackPartStart(AttackPart attackPart)
-		{
-			onAttackPartStart.Trigger(attackPart);
-		}
-
 		void HandleAttackEnd(Attack attack)
 		{
 			if (attack == currentMainAttack) currentMainAttack = null;
@@ -99,10 +87,8 @@ namespace WeldeMex
 		/// </summary>
 		public AttackSlot GetAttackSlot(Direction direction, bool charged, bool inAir)
 		{
-			AttackSlot slot = new AttackSlot();
-			slot.trigger = new AttackTrigger { direction = direction, charged = charged, inAir = inAir };
-			slot.attack = attacks.Find(a => a.trigger.direction == direction && a.trigger.charged == charged && a.trigger.inAir == inAir);
-			return slot;
+			AttackTrigger trigger = new AttackTrigger { direction = direction, charged = charged, inAir = inAir };
+			return new AttackSlot { trigger = trigger, attack = attacks.Find(a => a.trigger.Equals(trigger)) };
 		}
 
 		public bool PerformAttackAtSlot(Direction direction, bool charged, bool inAir, float chargeRatio)

@@ -82,8 +82,7 @@ namespace WeldeMex
 			ActorConfig aCfg = mover.aCfg;
 			float damage = blowParams.damage;
 			float impulse = blowParams.impulse;
-			bool unblockable = blowParams.attackPart != null && blowParams.attackPart.unblockable;
-			if (mover.Blocking.On && !unblockable)
+			if (mover.Blocking.On && !blowParams.attackPart.unblockable)
 			{
 				damage *= 1f - aCfg.damageReductionPercent;
 				impulse *= 1f - aCfg.pushReductionPercent;
@@ -92,7 +91,7 @@ namespace WeldeMex
 
 			blowParams.actualDamageReceived = damage;
 			CurrentDamage += damage;
-			if (blowParams.attacker != null) KillerPlayer = blowParams.attacker.playerNumber;
+			KillerPlayer = blowParams.attacker.playerNumber;
 
 			ToggledFloat overrideTime = blowParams.overrideParams != null ? blowParams.overrideParams.hurtLockTime : new ToggledFloat();
 			LockInTime(overrideTime, aCfg.hurtLockedTime, aCfg.hurtLockedDamageMultiplier, damage);

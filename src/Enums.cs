@@ -76,8 +76,7 @@ namespace WeldeMex
     {
         Standard,
         Blunt,
-        Sharp,
-        Energy
+        Sharp
     }
 
     public enum AttackStrength
@@ -87,13 +86,12 @@ namespace WeldeMex
         Strong
     }
 
+    /// <summary>
+    /// The name builds the attack SFX fallbacks ("&lt;char&gt;/&lt;char&gt;-&lt;nature&gt;").
+    /// </summary>
     public enum AttackNature
     {
-        Punch,
-        Kick,
-        Swing,
-        Throw,
-        Special
+        Punch
     }
 
     /// <summary>

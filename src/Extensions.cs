@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -46,17 +45,13 @@ namespace WeldeMex
         /// </summary>
         class PendingInvoke
         {
+            public Action method;
             public Coroutine coroutine;
         }
 
-        // Per MonoBehaviour, the pending calls of each method (method and target of the Action).
-        static readonly ConditionalWeakTable<MonoBehaviour, Dictionary<(MethodInfo, object), List<PendingInvoke>>> pendingInvokes =
-            new ConditionalWeakTable<MonoBehaviour, Dictionary<(MethodInfo, object), List<PendingInvoke>>>();
-
-        static (MethodInfo, object) KeyOf(Action method)
-        {
-            return (method.Method, method.Target);
-        }
+        // Per MonoBehaviour, its pending calls.
+        static readonly ConditionalWeakTable<MonoBehaviour, List<PendingInvoke>> pendingInvokes =
+            new ConditionalWeakTable<MonoBehaviour, List<PendingInvoke>>();
 
         /// <summary>
         /// Calls method after this many seconds of scaled time, as a coroutine of this behaviour (so
@@ -64,47 +59,31 @@ namespace WeldeMex
         /// </summary>
         public static void InvokeMethod(this MonoBehaviour behaviour, Action method, float seconds)
         {
-            var byMethod = pendingInvokes.GetOrCreateValue(behaviour);
-            var key = KeyOf(method);
-            List<PendingInvoke> pending;
-            if (!byMethod.TryGetValue(key, out pending))
-            {
-                pending = new List<PendingInvoke>();
-                byMethod[key] = pending;
-            }
-            var invoke = new PendingInvoke();
+            List<PendingInvoke> pending = pendingInvokes.GetOrCreateValue(behaviour);
+            var invoke = new PendingInvoke { method = method };
             pending.Add(invoke);
-            invoke.coroutine = behaviour.StartCoroutine(InvokeCO(method, seconds, byMethod, pending, invoke));
+            invoke.coroutine = behaviour.StartCoroutine(InvokeCO(invoke, seconds, pending));
         }
 
-        static IEnumerator InvokeCO(Action method, float seconds, Dictionary<(MethodInfo, object), List<PendingInvoke>> byMethod, List<PendingInvoke> pending, PendingInvoke invoke)
+        static IEnumerator InvokeCO(PendingInvoke invoke, float seconds, List<PendingInvoke> pending)
         {
             yield return new WaitForSeconds(seconds);
             pending.Remove(invoke);
-            if (pending.Count == 0)
-            {
-                byMethod.Remove(KeyOf(method));
-            }
-            method();
+            invoke.method();
         }
 
         /// <summary>
-        /// Drops every pending InvokeMethod call of this method on this behaviour.
+        /// Drops every pending InvokeMethod call of this method (same method on the same target) on
+        /// this behaviour.
         /// </summary>
         public static void CancelInvokeMethod(this MonoBehaviour behaviour, Action method)
         {
-            var byMethod = pendingInvokes.GetOrCreateValue(behaviour);
-            var key = KeyOf(method);
-            List<PendingInvoke> pending;
-            if (!byMethod.TryGetValue(key, out pending))
-            {
-                return;
-            }
-            foreach (var invoke in pending)
+            List<PendingInvoke> pending = pendingInvokes.GetOrCreateValue(behaviour);
+            foreach (PendingInvoke invoke in pending.FindAll(i => i.method == method))
             {
                 behaviour.StopCoroutine(invoke.coroutine);
+                pending.Remove(invoke);
             }
-            byMethod.Remove(key);
         }
 
         /// <summary>

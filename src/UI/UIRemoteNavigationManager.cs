@@ -21,18 +21,12 @@ namespace WeldeMex.UI {
         public Action<int, int> OnChangeFighter;
         public Action OnPremiumEnabled;
 
-        private bool initialised;
-
         #region Initialisation
         /// <summary>
         /// Hooks the phones' menu messages and premium signal, and tells the phones every menu the
-        /// UIManager shows. The phone events are static, so they are hooked once.
+        /// UIManager shows. Called once, from the kept UIManager's Start.
         /// </summary>
         public void InitialiseUI() {
-            if (this.initialised) {
-                return;
-            }
-            this.initialised = true;
             AirConsoleMessagesManager.onMessageInMenu += this.HandleRemoteMessage;
             AirConsoleMessagesManager.onPremiumEnabled += this.HandlePremiumEnabled;
             MonoSingleton<UIManager>.I.onChangeMenu += this.SendChangeMenu;
