@@ -107,9 +107,9 @@ namespace NDream.AirConsole
 		#endregion
 
 		#region Host side
-		public void SimulateReady(string code = "0")
+		public void SimulateReady()
 		{
-			onReady?.Invoke(code);
+			onReady?.Invoke("0");
 		}
 
 		/// <summary>A phone joins (a device already connected is left as it is).</summary>

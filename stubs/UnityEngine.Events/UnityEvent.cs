@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction> calls;
 
 		public void AddListener(UnityAction call) => (calls ??= new List<UnityAction>()).Add(call);
-		public void RemoveListener(UnityAction call) => calls?.RemoveAll(c => c == call);
-		public void RemoveAllListeners() => calls?.Clear();
 
 		public void Invoke()
 		{
@@ -34,8 +32,6 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction<T0>> calls;
 
 		public void AddListener(UnityAction<T0> call) => (calls ??= new List<UnityAction<T0>>()).Add(call);
-		public void RemoveListener(UnityAction<T0> call) => calls?.RemoveAll(c => c == call);
-		public void RemoveAllListeners() => calls?.Clear();
 
 		public void Invoke(T0 arg0)
 		{

@@ -9,12 +9,11 @@ using UnityEngine;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
 	}
 
 	public static class SceneManager
@@ -65,7 +64,7 @@ namespace UnityEngine.SceneManagement
 			GameObject[] loaded = Engine.objects.ToArray();
 			for (int i = loaded.Length - 1; i >= 0; i--)   // newest first, so what was made last goes first
 				if (!loaded[i].destroyed && !loaded[i].kept && loaded[i].transform.parent == null) Engine.DestroyNow(loaded[i]);
-			active = new Scene { name = scenes[index].name, buildIndex = index };
+			active = new Scene { name = scenes[index].name };
 			Engine.deferring = true;
 			try
 			{

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI's Selectable, Button, Toggle and Slider (the engine cannot be had
 // here): plain state and events. The host presses a Button by invoking onClick and flips a Toggle
-// by setting isOn, when the control is active and interactable, as a mouse click would.
+// by setting isOn, when the control is active and enabled, as a mouse click would.
 using System;
 using UnityEngine.Events;
 
@@ -8,13 +8,6 @@ namespace UnityEngine.UI
 {
 	public class Selectable : MonoBehaviour
 	{
-		[SerializeField] bool m_Interactable = true;
-
-		public bool interactable
-		{
-			get => m_Interactable;
-			set => m_Interactable = value;
-		}
 	}
 
 	public class Button : Selectable
@@ -26,11 +19,7 @@ namespace UnityEngine.UI
 
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-		public ButtonClickedEvent onClick
-		{
-			get => m_OnClick;
-			set => m_OnClick = value;
-		}
+		public ButtonClickedEvent onClick => m_OnClick;
 	}
 
 	public class Toggle : Selectable

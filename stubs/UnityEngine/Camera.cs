@@ -7,7 +7,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		[SerializeField] Rect m_NormalizedViewPortRect = new Rect(0f, 0f, 1f, 1f);
+		[SerializeField] Rect m_NormalizedViewPortRect = new Rect(0f, 0f, 1f, 1f);   // in screen fractions
 
 		// Unity's is the first enabled camera tagged MainCamera; there are no tags here, so it is
 		// the first enabled camera of the scene.
@@ -19,13 +19,6 @@ namespace UnityEngine
 					if (camera.isActiveAndEnabled) return camera;
 				return null;
 			}
-		}
-
-		// The part of the screen drawn to, in screen fractions.
-		public Rect rect
-		{
-			get => m_NormalizedViewPortRect;
-			set => m_NormalizedViewPortRect = value;
 		}
 
 		public Rect pixelRect

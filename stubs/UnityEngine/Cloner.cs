@@ -14,7 +14,7 @@ namespace UnityEngine
 {
 	internal static class Cloner
 	{
-		internal static T Clone<T>(T original, Transform parent, bool worldSpace, Action<Transform> place = null) where T : Object
+		internal static T Clone<T>(T original, Transform parent) where T : Object
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<Object, Object>();
@@ -31,12 +31,6 @@ namespace UnityEngine
 			GameObject root = CloneTree(source, map);
 			root.name = source.name + "(Clone)";
 			if (parent != null) root.transform.SetParent(parent, false);
-			if (worldSpace)
-			{
-				root.transform.position = source.transform.position;
-				root.transform.rotation = source.transform.rotation;
-			}
-			place?.Invoke(root.transform);
 			foreach (var pair in map)
 			{
 				if (pair.Key is Transform || !(pair.Key is Component src)) continue;

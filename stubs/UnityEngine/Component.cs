@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal virtual bool Enabled => true;
 
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(System.Type type) => gameObject.GetComponent(type);
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
@@ -64,12 +63,6 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine routine)
 		{
 			if (routine != null && routine.owner == this) routine.Stop();
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in Engine.coroutines.ToArray())
-				if (co.owner == this && co.routine == routine) co.Stop();
 		}
 
 		public void StopAllCoroutines()

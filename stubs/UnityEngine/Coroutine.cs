@@ -24,7 +24,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> waiting = new List<Coroutine>();
 
 		public bool isDone { get; private set; }
-		public float progress => isDone ? 1f : 0f;
 
 		/// <summary>Done: the coroutines waiting for it go on at once, as in Unity.</summary>
 		internal void Complete()

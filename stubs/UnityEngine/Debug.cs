@@ -10,10 +10,8 @@ namespace UnityEngine
 		public static void Log(object message) => Console.Error.WriteLine(message);
 		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
 		public static void Break() { }
 		public static void ClearDeveloperConsole() { }
 	}

@@ -16,8 +16,6 @@ namespace UnityEngine
 		internal bool kept;     // in the DontDestroyOnLoad scene
 		internal bool asset;    // a prefab registered in Resources: no messages, never found
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;

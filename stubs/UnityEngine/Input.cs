@@ -6,11 +6,8 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+		Space = 32, A = 97, D = 100, J = 106, K = 107, P = 112, R = 114, S = 115, T = 116, U = 117, W = 119, Y = 121,
+		Keypad1 = 257, Keypad2, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
 	}
 
 	public static class Input

@@ -27,11 +27,6 @@ namespace UnityEngine
 			return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
 		}
 
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < names.Length ? names[layer] : "";
-		}
-
 		// Mask of the named layers; unknown names are skipped.
 		public static int GetMask(params string[] layerNames)
 		{

@@ -36,32 +36,12 @@ namespace UnityEngine
 		#region Instantiate
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return Cloner.Clone(original, null, false);
+			return Cloner.Clone(original, null);
 		}
 
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
-			return Cloner.Clone(original, parent, false);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-		{
-			return Cloner.Clone(original, parent, instantiateInWorldSpace);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return Instantiate(original, position, rotation, null);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			T clone = Cloner.Clone(original, parent, false, tr =>
-			{
-				tr.position = position;
-				tr.rotation = rotation;
-			});
-			return clone;
+			return Cloner.Clone(original, parent);
 		}
 		#endregion
 

@@ -3,28 +3,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
 	public struct RaycastHit2D
 	{
-		internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance, float fraction)
+		internal RaycastHit2D(Collider2D collider, Vector2 point, float distance)
 		{
 			this.collider = collider;
 			this.point = point;
-			this.normal = normal;
 			this.distance = distance;
-			this.fraction = fraction;
 		}
 
 		public Collider2D collider { get; }
 		public Vector2 point { get; }
-		public Vector2 normal { get; }
 		public float distance { get; }
-		public float fraction { get; }
-
-		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 
 	public static class Physics2D
@@ -46,13 +39,11 @@ namespace UnityEngine
 				cx = c.x; cy = c.y; ax = a.x; ay = a.y; bx = b.x; by = b.y;
 			}
 
-			// Distance along the (unit) ray to where it enters the box, with the struck side's outward normal.
-			// A ray starting inside hits at once, with the normal against it; one that leaves the box
-			// at once (from on a side or a hair inside it, outwards) misses it.
-			public bool Raycast(Vector2 o, Vector2 d, float maxDistance, out double t, out Vector2 normal)
+			// Distance along the (unit) ray to where it enters the box. A ray starting inside hits at
+			// once; one that leaves the box at once (from on a side or a hair inside it, outwards) misses it.
+			public bool Raycast(Vector2 o, Vector2 d, float maxDistance, out double t)
 			{
 				t = 0;
-				normal = -d;
 				double det = ax * by - ay * bx;
 				if (Math.Abs(det) < 1e-12) return false;
 				// Box-local coordinates (u, v) in [-1, 1] of the origin and of the direction.
@@ -60,28 +51,18 @@ namespace UnityEngine
 				double u = (px * by - py * bx) / det, v = (ax * py - ay * px) / det;
 				double du = (d.x * by - d.y * bx) / det, dv = (ax * d.y - ay * d.x) / det;
 				double enter = double.NegativeInfinity, exit = double.PositiveInfinity;
-				int side = 0;
-				if (!Slab(u, du, 1, ref enter, ref exit, ref side) || !Slab(v, dv, 2, ref enter, ref exit, ref side)) return false;
+				if (!Slab(u, du, ref enter, ref exit) || !Slab(v, dv, ref enter, ref exit)) return false;
 				if (enter > exit || exit < 1e-5 || enter > maxDistance) return false;
-				if (enter < 0) return true;
-				t = enter;
-				double s = Math.Sign(det) * Math.Sign(side);
-				double nx = Math.Abs(side) == 1 ? by : -ay, ny = Math.Abs(side) == 1 ? -bx : ax;
-				normal = new Vector2((float)(nx * s), (float)(ny * s)).normalized;
+				t = Math.Max(enter, 0);
 				return true;
 			}
 
-			// Narrows [enter, exit] to where p + t dp lies in [-1, 1]; side is +-axis of the side entered.
-			static bool Slab(double p, double dp, int axis, ref double enter, ref double exit, ref int side)
+			// Narrows [enter, exit] to where p + t dp lies in [-1, 1].
+			static bool Slab(double p, double dp, ref double enter, ref double exit)
 			{
 				if (Math.Abs(dp) < 1e-12) return Math.Abs(p) <= 1;
-				double tNear = ((dp > 0 ? -1 : 1) - p) / dp, tFar = ((dp > 0 ? 1 : -1) - p) / dp;
-				if (tNear > enter)
-				{
-					enter = tNear;
-					side = dp > 0 ? -axis : axis;
-				}
-				exit = Math.Min(exit, tFar);
+				enter = Math.Max(enter, ((dp > 0 ? -1 : 1) - p) / dp);
+				exit = Math.Min(exit, ((dp > 0 ? 1 : -1) - p) / dp);
 				return true;
 			}
 
@@ -106,7 +87,7 @@ namespace UnityEngine
 			List<Box> boxes = new List<Box>();
 			foreach (BoxCollider2D col in Object.FindObjectsOfType<BoxCollider2D>())
 			{
-				if (col.enabled && col.gameObject.activeInHierarchy) boxes.Add(new Box(col));
+				if (col.enabled) boxes.Add(new Box(col));
 			}
 			return boxes;
 		}
@@ -122,37 +103,24 @@ namespace UnityEngine
 			foreach (Box box in ActiveBoxes())
 			{
 				if ((layerMask & (1 << box.collider.gameObject.layer)) == 0) continue;
-				if (!box.Raycast(origin, d, distance, out double t, out Vector2 normal)) continue;
+				if (!box.Raycast(origin, d, distance, out double t)) continue;
 				Vector2 point = new Vector2((float)(origin.x + d.x * t), (float)(origin.y + d.y * t));
-				hits.Add(new RaycastHit2D(box.collider, point, normal, (float)t, (float)(t / distance)));
+				hits.Add(new RaycastHit2D(box.collider, point, (float)t));
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
 		#endregion
 
 		#region Triggers
-		sealed class PairComparer : IEqualityComparer<(BoxCollider2D, BoxCollider2D)>
-		{
-			public bool Equals((BoxCollider2D, BoxCollider2D) x, (BoxCollider2D, BoxCollider2D) y)
-			{
-				return ReferenceEquals(x.Item1, y.Item1) && ReferenceEquals(x.Item2, y.Item2);
-			}
-
-			public int GetHashCode((BoxCollider2D, BoxCollider2D) p)
-			{
-				return RuntimeHelpers.GetHashCode(p.Item1) * 31 + RuntimeHelpers.GetHashCode(p.Item2);
-			}
-		}
-
-		// Pairs overlapping at the last call.
-		static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>(new PairComparer());
+		// Pairs overlapping at the last call (Object's equality is by reference for live objects).
+		static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
 		// Called by the engine loop after each fixed step: OnTriggerEnter2D to both GameObjects of
 		// each pair that newly overlaps, where at least one collider is a trigger.
 		internal static void ProcessTriggers()
 		{
 			List<Box> boxes = ActiveBoxes();
-			HashSet<(BoxCollider2D, BoxCollider2D)> now = new HashSet<(BoxCollider2D, BoxCollider2D)>(new PairComparer());
+			HashSet<(BoxCollider2D, BoxCollider2D)> now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 			List<(BoxCollider2D, BoxCollider2D)> entered = new List<(BoxCollider2D, BoxCollider2D)>();
 			for (int i = 0; i < boxes.Count; i++)
 			{

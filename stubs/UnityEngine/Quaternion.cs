@@ -75,18 +75,16 @@ namespace UnityEngine
 
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-		// Rotation whose forward (z) axis points along forward and whose up is as near to upwards as it can be.
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		// Rotation whose forward (z) axis points along forward and whose up is as near to world up as it can be.
+		public static Quaternion LookRotation(Vector3 forward)
 		{
 			Vector3 f = forward.normalized;
 			if (f == Vector3.zero) return identity;
-			Vector3 r = Vector3.Cross(upwards, f);
+			Vector3 r = Vector3.Cross(Vector3.up, f);
 			r = r.sqrMagnitude < 1e-12f ? Vector3.right : r.normalized;
 			Vector3 u = Vector3.Cross(f, r);
 			return FromAxes(r, u, f);
 		}
-
-		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
 		// Quaternion of the rotation matrix with columns r, u, f.
 		static Quaternion FromAxes(Vector3 r, Vector3 u, Vector3 f)

@@ -56,12 +56,10 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
 		/// <summary>An asset: kept across scene loads, destroyed only by Destroy or Engine.Reset.</summary>
-		public static ScriptableObject CreateInstance(System.Type type)
+		public static T CreateInstance<T>() where T : ScriptableObject
 		{
-			var so = (ScriptableObject)System.Activator.CreateInstance(type, true);
+			var so = (T)System.Activator.CreateInstance(typeof(T), true);
 			Engine.scriptables.Add(so);
 			return so;
 		}

@@ -22,11 +22,7 @@ namespace UnityEngine
 		}
 
 		#region Hierarchy
-		public Transform parent
-		{
-			get { return parentTr; }
-			set { SetParent(value, true); }
-		}
+		public Transform parent => parentTr;
 
 		public void SetParent(Transform parent) => SetParent(parent, true);
 
@@ -54,7 +50,6 @@ namespace UnityEngine
 			Engine.HierarchyChanged(gameObject, wasActive);
 		}
 
-		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 		#endregion
@@ -106,9 +101,6 @@ namespace UnityEngine
 
 		public Vector3 lossyScale => parentTr != null ? Vector3.Scale(parentTr.lossyScale, localScl) : localScl;
 
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
-
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
@@ -129,7 +121,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-		public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 		#endregion
 	}
 
