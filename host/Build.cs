@@ -58,12 +58,7 @@ namespace Host
 		public static Image Img(string name, Component parent) => Ui(name, parent).Add<Image>();
 
 		/// <summary>An image whose material the game tints (UIColoredCustomMaterial makes its own copy).</summary>
-		public static UIColoredCustomMaterial Colored(string name, Component parent)
-		{
-			Image image = Img(name, parent);
-			image.material = Data.UiMaterial;
-			return image.Add<UIColoredCustomMaterial>();
-		}
+		public static UIColoredCustomMaterial Colored(string name, Component parent) => Img(name, parent).Add<UIColoredCustomMaterial>();
 
 		/// <summary>A clickable button with a localized label (if a key is given) and the game script
 		/// that listens to it.</summary>
@@ -78,15 +73,6 @@ namespace Host
 
 		public static UIMenuActionButton MenuBtn(string name, Component parent, UIMenuActionType type) =>
 			Btn<UIMenuActionButton>(name, parent, "Button-" + type, b => b.menuActionType = type);
-
-		public static UICharIcon CharIcon(Component parent)
-		{
-			UICharIcon icon = Ui("CharIcon", parent).Add<UICharIcon>();
-			icon.charIconUI = Img("Icon", icon);
-			icon.borderUI = Img("Border", icon);
-			icon.charColoredUI = Colored("Art", icon);
-			return icon;
-		}
 		#endregion
 	}
 }

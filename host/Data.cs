@@ -1,7 +1,6 @@
 // The game's data and the assets it loads from Resources, as the project's asset files would
-// hold them, in their plainest working form. Art is blank: no sprites, sounds or effects, except
-// the few objects the code cannot do without (blank animation clips, plain materials, the orbs'
-// idle effect).
+// hold them, in their plainest working form. Art is blank: no sprites; blank animation clips,
+// sounds and effects and plain materials under each name the game asks for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,16 +13,34 @@ namespace Host
 	public static class Data
 	{
 		public static UnlockData Unlock;
-		public static Material UiMaterial;
+		public static AudioClip MenuMusic;
+		public static UICharIcon CharIcon;
+		public static MatchController Match;
 		static readonly Color[] playerColors = { Color.red, Color.blue, Color.green, Color.yellow, Color.magenta, Color.cyan, new Color(1f, 0.5f, 0f), new Color(0.5f, 0f, 1f) };
 
 		/// <summary>Builds the data and registers the Resources assets. Engine.Reset destroys them,
 		/// so this runs on every boot.</summary>
 		public static void Register()
 		{
-			UiMaterial = Mat("UI");
 			Resources.Register("Localization/en", new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Localization", "en.txt"))));
 			Resources.Register("Configs/AI/AIConfig", So<AIConfig>("AIConfig", a => { a.jumps = true; a.attacks = true; }));
+			// The sounds and effects the game looks up by name (the per-attack and per-power ones are
+			// registered with their attack and power).
+			MenuMusic = Sound(null, "Menu");
+			foreach (string name in new[] { "UI-Confirm", "UI-BackExit", "UI-Generic", "Flow-Countdown", "Flow-Start", "Flow-GameOver",
+				"PowerOrb-Spawn", "PowerOrb-Hurt-0", "PowerOrb-Hurt-1", "PowerOrb-Hurt-2", "PowerOrb-Broken" })
+				Sound("Custom", name);
+			foreach (string name in new[] { "KO", "Block", "Charge", "Jump", "Land", "BadLanding", "Punch" })
+				Sound("Dummy", name);
+			foreach (string name in new[] { "Respawn", "KO", "WallLatch", "Jump", "Land", "BadLanding", "OutOfControl", "Bounce" })
+				Effect("Dummy", name);
+			foreach (AttackStrength strength in Enum.GetValues<AttackStrength>())
+			{
+				Sound("Standard", strength + "-Hurt");
+				Effect("Dummy", strength + "-Hurt");
+			}
+			Effect("Custom", "PowerOrb-Spawn");
+			Effect("Custom", "PowerOrb-Broken");
 
 			Direction still = Direction.Still, up = Direction.Up, down = Direction.Down, fwd = Direction.Right;
 			Attack[] moves =
@@ -31,7 +48,7 @@ namespace Host
 				Atk("Jab", still, false, false, 0.25f, 6, 12, 0.8f, 1f, 1f, 0.6f, 1, 0.3f),
 				Atk("Uppercut", up, false, false, 0.3f, 8, 16, 0.4f, 1.9f, 1f, 1f, 0.2f, 1, p => p.addedVelocity = new Vector2(0, 5)),
 				Atk("Kick", fwd, false, false, 0.3f, 8, 18, 0.9f, 0.7f, 1.2f, 0.6f, 1, 0.4f, p => p.addedVelocity = new Vector2(5, 0)),
-				Atk("Sweep", down, false, false, 0.3f, 7, 14, 0.8f, 0.2f, 1.4f, 0.4f, 1, 0.6f),
+				Atk("Sweep", down, false, false, 0.3f, 7, 14, 0.8f, 0.2f, 1.4f, 0.4f, 1, 0.6f, p => p.blocking = true),
 				Atk("Smash", still, false, true, 0.4f, 16, 32, 1f, 1f, 1.4f, 1f, 1, 0.5f),
 				Atk("AirSpin", still, true, false, 0.3f, 7, 14, 0f, 0.9f, 2f, 2f, 0, 0),
 				Atk("AirSpike", down, true, false, 0.3f, 9, 18, 0.3f, -0.2f, 1f, 0.8f, 0.2f, -1, p => p.addedVelocity = new Vector2(0, -6)),
@@ -82,21 +99,24 @@ namespace Host
 				};
 			});
 
-			// Prefabs loaded by name.
+			// The match controller, loaded by name where a scene holds none (each arena scene holds a copy).
 			GameObject match = Prefab("MatchController");
-			match.Add<MatchController>();
+			Match = match.Add<MatchController>();
 			Go("Actors", match.transform).Add<ActorsController>(a => a.actorToSpawn = Fighter());
 			Go("Orbs", match.transform).Add<OrbsController>(o => o.orbPrefab = Orb());
 			Go("SpawnPoints", match.transform).Add<SpawnPointsController>();
 			Go("Scores", match.transform).Add<ScoresController>();
 			Resources.Register("MatchController", match);
 
-			GameObject camera = Prefab("Game_Camera");
-			camera.transform.position = new Vector3(0, 0, -10);
-			camera.Add<Camera>();
-			camera.Add<CameraController>(c => { c.xWorldPadding = 1; c.yWorldPadding = 1; });
-			camera.Add<CameraShaker>();
-			Resources.Register("Game_Camera", camera);
+			// The character icon the panels copy: a prefab of its own, so only the copies show.
+			GameObject icon = Go("CharIcon", ui: true, active: false);
+			CharIcon = icon.Add<UICharIcon>(i =>
+			{
+				i.charIconUI = Img("Icon", i);
+				i.borderUI = Img("Border", i);
+				i.charColoredUI = Colored("Art", i);
+			});
+			Resources.Register("Prefabs/UI/CharIcon", icon);
 		}
 
 		/// <summary>The match settings a scene's MatchConfigManager holds: the menu's starts empty
@@ -135,6 +155,23 @@ namespace Host
 		}
 
 		static Material Mat(string name) => new Material(Shader.Find("Standard")) { name = name };
+
+		/// <summary>A blank one-second sound, registered as "group/group-name" when a group is given.</summary>
+		static AudioClip Sound(string group, string name)
+		{
+			AudioClip clip = AudioClip.Create(group == null ? name : group + "-" + name, 44100, 1, 44100, false);
+			if (group != null) Resources.Register(group + "/" + clip.name, clip);
+			return clip;
+		}
+
+		/// <summary>A blank effect (a clip with its particles), registered as "group/group-name".</summary>
+		static void Effect(string group, string name)
+		{
+			GameObject vfx = Prefab(group + "-" + name);
+			vfx.Add<VfxClip>();
+			Go("Particles", vfx.transform).Add<ParticleSystem>();
+			Resources.Register(group + "/" + vfx.name, vfx);
+		}
 
 		/// <summary>A blank animation clip (no curves) of half a second.</summary>
 		public static AnimationClip Clip(string name) => new AnimationClip { name = name, length = 0.5f };
@@ -175,6 +212,8 @@ namespace Host
 			c.unlockedInBase = free;
 			c.animMappingList = new AnimationMappingList();
 			c.damageTypeMapping = new DamageTypeMappingList();
+			// The look of a fighter just respawned, for its invulnerable time.
+			Resources.Register("Characters/" + c.codeName + "/" + c.codeName + "-invulnerable", Mat(name + "-invulnerable"));
 		});
 
 		static GameModeConfig Mode(string code, GameModeConfig.TerminationType end, Action<GameModeConfig> init) => So<GameModeConfig>(code, m =>
@@ -182,6 +221,8 @@ namespace Host
 			m.codeName = code;
 			m.terminationConditions = new[] { new GameModeConfig.TerminationCondition { condition = end } };
 			m.showCountdown = m.showScore = m.showKillers = true;
+			// The countdown's go shows for the last second before the start.
+			m.countdownAppearTime = 1;
 			init(m);
 		});
 
@@ -190,6 +231,7 @@ namespace Host
 			a.locationType = location;
 			a.arenaIndex = 1;
 			a.prettyName = prettyName;
+			a.arenaMusic = Sound(null, "Arena-" + location);
 			a.availablePowerTypes = new List<PowerTypeSpawnConfig>();
 			foreach (PowerOrbConfig orb in orbs) a.availablePowerTypes.Add(new PowerTypeSpawnConfig { powerType = orb.powerType });
 			init(a);
@@ -228,6 +270,7 @@ namespace Host
 			hitbox.Add<BoxCollider2D>(c => { c.size = new Vector2(w, h); c.isTrigger = true; });
 			hitbox.Add<MeshRenderer>();
 			Resources.Register("Prefabs/Attacks/" + name, root);
+			Effect("Dummy", p.name);
 			return attack;
 		}
 
@@ -295,8 +338,8 @@ namespace Host
 		}
 
 		/// <summary>The power an orb gives, with its orb material, the orb's idle effect
-		/// ("Orb-&lt;type&gt;", a custom effect the orb needs to loop) and the fighter's look while
-		/// it lasts.</summary>
+		/// ("Orb-&lt;type&gt;", a custom effect the orb needs to loop), and the fighter's look, sound
+		/// and effect while it lasts.</summary>
 		static void Power<T>(PowerOrbConfig orb, float seconds, Action<T> init) where T : PowerBehaviour
 		{
 			string type = orb.powerType.ToString();
@@ -311,11 +354,9 @@ namespace Host
 			});
 			Resources.Register("Prefabs/PowerBehaviours/" + type + "-PowerBehaviour", root);
 			Resources.Register("Powers/" + type, Mat("Power-" + type));
-
-			GameObject vfx = Prefab("Orb-" + type);
-			vfx.Add<VfxClip>();
-			Go("Particles", vfx.transform).Add<ParticleSystem>();
-			Resources.Register("Custom/Custom-Orb-" + type, vfx);
+			Effect("Custom", "Orb-" + type);
+			Sound("Custom", "PowerOrb-" + type);
+			Effect("Custom", "PowerOrb-" + type);
 		}
 
 		/// <summary>An arena's content: its platforms (G ground block, L passable ledge, M moving

@@ -1,7 +1,9 @@
 // The scenes, in build order, as builders that make what the Unity scene files hold: the menu
 // scene (the kept game controller with its managers and the phones' bridge, and the menus), then
-// one scene per arena and the test arena (the match's canvases, and a game controller for a start
-// straight from that scene). The arena's own content is a Resources prefab (see Data).
+// one scene per arena and the test arena (the match's controller, camera and canvases, and a game
+// controller for a start straight from that scene). The arena's own content is a Resources prefab
+// (see Data).
+using System.Collections.Generic;
 using NDream.AirConsole;
 using TMPro;
 using UnityEngine;
@@ -36,7 +38,7 @@ namespace Host
 			Go("SFXManager", gc).Add<SFXManager>();
 			GameObject music = Go("MusicManager", gc);
 			music.Add<AudioSource>(s => s.loop = true);
-			music.Add<MusicManager>();
+			music.Add<MusicManager>(m => m.menuMusic = Data.MenuMusic);
 			Go("VFXManager", gc).Add<VFXManager>();
 			Go("MaterialsManager", gc).Add<MaterialsManager>();
 			Go("PlayersManager", gc).Add<PlayersManager>(Data.Colors);
@@ -99,8 +101,16 @@ namespace Host
 			info.uiOrbPrefab.iconUI = Img("Icon", info.uiOrbPrefab);
 			info.uiOrbPrefab.textUI = Tmp("Name", info.uiOrbPrefab);
 			location.Add<UILocationSelectionArea>(a => a.arenaInfo = info);
+			// The arena list: each slot sets itself up (name, path, lock mark) once the game is up.
+			var slots = new List<UIArenaSlot>();
 			foreach (ArenaConfig arena in Data.Unlock.AllArenas)
-				Tmp("Label", Btn<UIChooseArena>("Arena-" + arena.ArenaPath, location, null, b => b.arenaData = arena), arena.prettyName);
+				slots.Add(Btn<UIChooseArena>("Arena", location, null, null).Add<UIArenaSlot>(s => s.textUI = Ui("Label", s).Add<Text>()));
+			System.Action<Scene, LoadSceneMode> fill = null;
+			SceneManager.sceneLoaded += fill = (scene, mode) =>
+			{
+				SceneManager.sceneLoaded -= fill;
+				for (int i = 0; i < slots.Count; i++) slots[i].SetData(Data.Unlock.AllArenas[i]);
+			};
 			MenuBtn("Arenas-Back", location, UIMenuActionType.Back);
 			MenuBtn("Arenas-Continue", location, UIMenuActionType.Continue);
 
@@ -173,7 +183,7 @@ namespace Host
 			player.uiCharacterNameText = Tmp("CharacterName", player);
 			player.uiScoreValueText = Tmp("Score", player);
 			player.uiCharIconPivot = Rt("IconPivot", player);
-			player.uiCharIconPrefab = CharIcon(player);
+			player.uiCharIconPrefab = Data.CharIcon;
 			MenuBtn("End-Rematch", end, UIMenuActionType.Continue);
 			MenuBtn("End-Home", end, UIMenuActionType.Home);
 
@@ -249,6 +259,13 @@ namespace Host
 		static void Match(ArenaConfig arena)
 		{
 			Controller(Data.Config(arena, true), false);
+			// The match controller comes first: the camera hooks onto it as it wakes.
+			Object.Instantiate(Data.Match).name = "MatchController";
+			GameObject camera = Go("Game_Camera");
+			camera.transform.position = new Vector3(0, 0, -10);
+			camera.Add<Camera>();
+			camera.Add<CameraController>(c => { c.xWorldPadding = 1; c.yWorldPadding = 1; });
+			camera.Add<CameraShaker>();
 
 			Transform canvas = Go("Game_Canvas", ui: true).transform;
 			canvas.Add<Canvas>();
@@ -289,7 +306,7 @@ namespace Host
 			state.colorRanges = new[] { Range(0, Color.white), Range(50, Color.yellow), Range(100, new Color(1f, 0.5f, 0f)), Range(150, Color.red) };
 			state.coloredBG = Img("Background", state).Add<UIColored>();
 			state.charUIPivot = Rt("IconPivot", state);
-			state.charIconPrefab = CharIcon(state);
+			state.charIconPrefab = Data.CharIcon;
 			state.playerNameTextUI = Tmp("PlayerName", state);
 			state.damageTextUI = Tmp("Damage", state);
 			state.livesTextUI = Tmp("Lives", state);
@@ -306,7 +323,7 @@ namespace Host
 			killer.textUI = Tmp("Text", killer);
 			killer.killerPivot = Rt("KillerIcon", killer);
 			killer.victimPivot = Rt("VictimIcon", killer);
-			killer.charIconPrefab = CharIcon(killer);
+			killer.charIconPrefab = Data.CharIcon;
 			Loc("UI-MatchOver", Ui("MatchEnd", header).Add<UIMatchEnd>());
 		}
 

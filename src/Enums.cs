@@ -74,9 +74,7 @@ namespace WeldeMex
 
     public enum AttackDamageType
     {
-        Standard,
-        Blunt,
-        Sharp
+        Standard
     }
 
     public enum AttackStrength

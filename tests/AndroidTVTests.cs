@@ -73,12 +73,14 @@ namespace Tests
 			Assert.Equal(1920, overlay.referenceResolution.x);
 			Assert.Equal(1080f / 1030 * 1080, overlay.referenceResolution.y, 2);
 
+			// and so is the match camera, which the arena scene holds
 			Camera game = Object.FindObjectOfType<CameraController>().GetComponent<Camera>();
+			Assert.Equal(1030, game.pixelRect.height, 2);
 			Camera fps = new GameObject("FPSCamera").AddComponent<Camera>();
 			air.androidUIResizeMode = AndroidUIResizeMode.NoChange;
 			air.webViewHeight = 100;
 			air.SimulateResize();
-			Assert.Equal(1080, game.pixelRect.height, 2);
+			Assert.Equal(1030, game.pixelRect.height, 2);
 
 			air.androidUIResizeMode = AndroidUIResizeMode.ResizeCamera;
 			air.SimulateResize();

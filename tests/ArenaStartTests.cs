@@ -1,4 +1,4 @@
-// Starting straight in an arena scene: keyboard players, auto restart and AI fighters (issue 13).
+// Starting straight in an arena scene: keyboard players, auto restart and AI fighters.
 using System.Linq;
 using AndroidTV;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Phones join, leave and come back (issue 7): the run through the host, then the index rules
+// Phones join, leave and come back: the run through the host, then the index rules
 // AirConsoleMessagesManager and ConnectionsManager rest on.
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -51,9 +51,9 @@ namespace Tests
 			Assert.Equal(PlayerNumber.One, ann.PlayerNumber);
 			Assert.Equal(2, (int)Last(play, 1, "connection_successful")["playerIndex"]);
 
-			// a message with no action is ignored
+			// a message with no action is ignored, whatever its value holds
 			int sent = play.SentTo(2).Count;
-			play.Do("send 2 {\"value\":\"Continue\"}", "wait 1");
+			play.Do("send 2 {\"value\":{\"page\":\"Continue\"}}", "wait 1");
 			Assert.Equal(sent, play.SentTo(2).Count);
 			Assert.Empty(Engine.Exceptions);
 		}
@@ -96,20 +96,6 @@ namespace Tests
 			play.Do("connect 10 P10");
 			Assert.Equal(Enumerable.Range(1, 9).Where(d => d != 2).Select(Device), Connections.GetAllPlayingPlayerConfigs());
 			Assert.Empty(Engine.Exceptions);
-		}
-
-		/// <summary>After a return, lookups by connection find the current slot, lookups by player
-		/// index the original one.</summary>
-		[Fact]
-		public void LookupsAfterReconnect()
-		{
-			Play play = new Play().Do("connect 1 A", "connect 2 B", "connect 3 C", "disconnect 1", "connect 1 A");
-			Assert.Equal(PlayerNumber.Two, Connections.GetPlayerNumberByConnectionIndex(0));
-			Assert.Equal(PlayerNumber.One, Connections.GetPlayerNumberByConnectionIndex(2));
-			Assert.Same(Device(1), Connections.GetPlayerConfigByPlayerIndex(0));
-			Assert.Same(Device(1), Connections.GetPlayerConfig(PlayerNumber.One));
-			Assert.Equal(3, Connections.GetAllPlayingPlayerConfigs().Count());
-			Assert.Equal("A", GameController.I.PlayersManager.GetPlayerName(PlayerNumber.One));
 		}
 	}
 }

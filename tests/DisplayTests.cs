@@ -33,7 +33,8 @@ namespace Tests
 			return material;
 		}
 
-		static bool Playing(Component on, AudioClip clip) => on.GetComponents<AudioSource>().Any(s => s.clip == clip && s.isPlaying);
+		/// <summary>Whether a clip of that name plays on any source.</summary>
+		static bool Sounding(string clip) => Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
 
 		[Fact]
 		public void HudFollowsTheFightThroughTheHost()
@@ -41,19 +42,27 @@ namespace Tests
 			var play = new Play().ToMatch(2);
 			// The debug overlays, switched on as a developer would.
 			GameObject.Find("Game_Canvas").GetComponentInChildren<ActorDebugger>(true).transform.parent.gameObject.SetActive(true);
-			play.Do(Play.Pad(1, right: true), "wait 1.3", Play.Pad(1, attack: true), Play.Pad(1), "wait 0.5");
-			Assert.Matches("ActorDebugger: <color=green>OnGround</color>.*JumpCount: 0", play.Screen());
-			Assert.Matches("AttackDebugger: .* : Jab", play.Screen());
-			string screen = play.Do("wait 0.5").Screen();
-			Assert.Contains("PlayerName: P2\n  Damage: 6<size=40>%</size>", screen.Replace("\r", ""));
+			string screen = play.Do(Play.Pad(1, attack: true), Play.Pad(1), "wait 0.5").Screen();
+			Assert.Matches("ActorDebugger: <color=green>OnGround</color>.*JumpCount: 0", screen);
+			Assert.Matches("AttackDebugger: .* : Jab", screen);
 			Assert.Contains("Name: <color=#FF0000>P1</color>", screen);
+			Assert.Single(Panel(1).GetComponentsInChildren<UICharIcon>());
 
-			play.Do(Play.Pad(1, left: true), "wait 3.5", Play.Pad(1));
+			// A fall: the KO sound, the score and the kill notice with its two icons, then a
+			// respawn with the invulnerable look on every renderer.
+			play.Do(Play.Pad(1, left: true));
+			while (Fighter(1).Life.IsAlive) play.Do("wait 0.05");
+			play.Do(Play.Pad(1));
+			Assert.True(Sounding("Dummy-KO"));
 			screen = play.Screen();
 			Assert.Contains("Score: -1", screen);
 			Assert.Equal(Color.red, Panel(1).scoreTextUI.color);
 			Assert.Contains("Text: <color=#FF0000>P1</color> fell out", screen);
-			Assert.DoesNotContain("fell out", play.Do("wait 2").Screen());
+			Assert.Equal(2, Object.FindObjectOfType<UIKiller>().GetComponentsInChildren<UICharIcon>().Length);
+			while (!Fighter(1).Life.IsAlive) play.Do("wait 0.05");
+			play.Do("wait 0.1");
+			Assert.StartsWith("Ember-invulnerable", Fighter(1).GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial.name);
+			Assert.DoesNotContain("fell out", play.Do("wait 3").Screen());
 			Assert.Empty(Engine.Exceptions);
 		}
 
@@ -157,37 +166,49 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SoundsStartThroughTheirSourcesOnlyWhileUnmuted()
+		public void SoundsAndEffectsStartThroughTheHostsAssetsOnlyWhileUnmuted()
 		{
-			var play = new Play("Map_Loc1_Test");
-			AudioClip tick = Clip("Custom/Custom-Flow-Countdown"), go = Clip("Custom/Custom-Flow-Start");
-			AudioClip jump = Clip("Dummy/Dummy-Jump"), power = Clip("Custom/Custom-PowerOrb-Speed");
+			var play = new Play().ToMainMenu(2).Send(1, "change_mode", "Score");
+			Assert.True(Sounding("Custom-UI-Confirm"));
+			play.Send(1, "change_page", "Continue").Do("wait 1").Send(1, "change_page", "Continue").Do("wait 1");
+			for (int i = 1; i <= 2; i++) play.Send(i, "change_fighter", (i - 1).ToString()).Send(i, "player_ready");
+			play.Do("wait 2").Send(1, "change_page", "Continue").Do("wait 1.2");
+
+			// The countdown ticks from its first second; a mute silences what starts meanwhile, and
+			// its go shows with the start sound for the last second.
 			SFXManager sfx = GameController.I.SFXManager;
-			var sounds = Object.FindObjectOfType<UISfxHandler>();
-			play.Do("wait 2.2");
-			Assert.True(Playing(sounds, tick));
+			Assert.True(Sounding("Custom-Flow-Countdown"));
 			sfx.SetSFXsOff();
 			play.Do("wait 1");
-			Assert.False(Playing(sounds, tick));
+			Assert.False(Sounding("Custom-Flow-Countdown"));
 			sfx.SetSFXsOn();
 			sfx.SetTemporarlyMuted(true);
 			play.Do("wait 1");
-			Assert.False(Playing(sounds, tick));
+			Assert.False(Sounding("Custom-Flow-Countdown"));
 			sfx.SetTemporarlyMuted(false);
 			play.Do("wait 1");
-			Assert.True(Playing(sounds, go));
+			Assert.True(Sounding("Custom-Flow-Start"));
+			Assert.True(Object.FindObjectOfType<UICountdown>().images[0].enabled);
+			play.Do("wait 1");
 
 			// Music: either mute silences it, and it plays again only when both are off.
 			MusicManager music = GameController.I.MusicManager;
-			GameController.I.MatchConfig.arenaConfig.arenaMusic = Clip("Music/Arena");
-			music.PlayArenaMusic();
-			Assert.True(Playing(music, GameController.I.MatchConfig.arenaConfig.arenaMusic));
+			Assert.True(Sounding("Arena-Loc1"));
 			music.SetMusicOff();
 			music.SetTemporarlyMuted(true);
 			music.SetMusicOn();
-			Assert.False(Playing(music, GameController.I.MatchConfig.arenaConfig.arenaMusic));
+			Assert.False(Sounding("Arena-Loc1"));
 			music.SetTemporarlyMuted(false);
-			Assert.True(Playing(music, GameController.I.MatchConfig.arenaConfig.arenaMusic));
+			Assert.True(Sounding("Arena-Loc1"));
+
+			// A jump and its landing, then a hit with its effect taken from the pool.
+			play.Do(Play.Pad(1, jump: true), "wait 0.1", Play.Pad(1));
+			Assert.True(Sounding("Dummy-Jump"));
+			play.Do("wait 1.2");
+			Assert.True(Sounding("Dummy-Land"));
+			play.Do(Play.Pad(1, right: true), "wait 1.3", Play.Pad(1, attack: true), Play.Pad(1), "wait 0.3");
+			Assert.True(Sounding("Standard-Weak-Hurt"));
+			Assert.Contains(Object.FindObjectsOfType<VfxClip>(), v => v.name == "Dummy-Weak-Hurt(Clone)");
 
 			// A power's loop keeps its own source while the fighter's plain sounds play.
 			ActorMover one = Fighter(1);
@@ -195,10 +216,15 @@ namespace Tests
 			one.PowerHandler.onPowerStart(speed);
 			one.onJump();
 			play.Do("wait 0.1");
-			Assert.True(Playing(one, power));
-			Assert.True(Playing(one, jump));
+			Assert.True(Sounding("Custom-PowerOrb-Speed") && Sounding("Dummy-Jump"));
 			one.PowerHandler.onPowerStop(speed);
-			Assert.False(Playing(one, power));
+			Assert.False(Sounding("Custom-PowerOrb-Speed"));
+
+			// The first orb comes with its sound; with the main phone's sound off nothing starts.
+			while (Object.FindObjectOfType<PowerOrb>() == null) play.Do("wait 0.1");
+			Assert.True(Sounding("Custom-PowerOrb-Spawn"));
+			play.Send(1, "change_setting", "Sound").Do("wait 1", Play.Pad(2, jump: true), "wait 0.1", Play.Pad(2));
+			Assert.False(Fighter(2).IsOnGround || Sounding("Dummy-Jump"));
 			Assert.Empty(Engine.Exceptions);
 		}
 
@@ -208,15 +234,12 @@ namespace Tests
 			new Play("Map_Loc1_Test");
 			GameController game = GameController.I;
 			CharacterConfig ember = Host.Data.Unlock.AllCharacters[0], frost = Host.Data.Unlock.AllCharacters[1];
-			AudioClip own = Clip("ember/ember-Land"), shared = Clip("Dummy/Dummy-Land"), shared1 = Clip("Dummy/Dummy-Land_1");
+			AudioClip own = Clip("ember/ember-Land"), shared = Resources.Load<AudioClip>("Dummy/Dummy-Land"), shared1 = Clip("Dummy/Dummy-Land_1");
 			Clip("Dummy/Dummy-Land_3");
 			Assert.Same(own, game.SFXManager.GetCharacterSFX(ember, FeedbackType.Land));
 			Assert.Equal(new[] { shared, shared1 }, game.SFXManager.LoadClips("Dummy/Dummy-Land"));
 			Assert.Contains(game.SFXManager.GetCharacterSFX(frost, FeedbackType.Land), new[] { shared, shared1 });
-			Assert.Null(game.SFXManager.GetCharacterSFX(frost, FeedbackType.Jump));
-			AudioClip hurt = Clip("Standard/Standard-Strong-Hurt");
-			Assert.Same(hurt, game.SFXManager.GetHurtSFX(AttackDamageType.Blunt, AttackStrength.Strong));
-			Assert.Null(game.SFXManager.GetHurtSFX(AttackDamageType.Blunt, AttackStrength.Weak));
+			Assert.Null(game.SFXManager.GetCharacterSFX(frost, FeedbackType.WallLatch));
 
 			Material plain = Mat("Characters/ember/ember-base"), local = Mat("Characters/ember/ember-base-Loc2");
 			Material ownPower = Mat("Characters/ember/ember-Speed-Loc1"), atLoc = Mat("Powers/Speed-Loc2");
@@ -229,12 +252,8 @@ namespace Tests
 
 			// Effects: the shared set is pooled at loading; a copy comes back placed as the prefab,
 			// and leaving the match frees every copy.
-			var prefab = new GameObject("Dummy-Weak-Hurt");
-			prefab.SetActive(false);
-			prefab.AddComponent<VfxClip>();
-			Resources.Register("Dummy/Dummy-Weak-Hurt", prefab);
-			VfxClip fx = game.VFXManager.GetHurtVFX(AttackDamageType.Sharp, AttackStrength.Weak);
-			Assert.Same(prefab.GetComponent<VfxClip>(), fx);
+			VfxClip fx = game.VFXManager.GetHurtVFX(AttackDamageType.Standard, AttackStrength.Weak);
+			Assert.Same(Resources.Load<VfxClip>("Dummy/Dummy-Weak-Hurt"), fx);
 			game.VFXManager.PreloadResources();
 			GameObject copy = game.VFXManager.TakeFromPool(fx);
 			copy.SetActive(true);

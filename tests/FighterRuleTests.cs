@@ -1,4 +1,4 @@
-// Issue 4: the fighter's life and attacks. Damage and push through blocking and invulnerability,
+// The fighter's life and attacks. Damage and push through blocking and invulnerability,
 // lives and the final death, and the attack slot for a trigger.
 using UnityEngine;
 using WeldeMex;

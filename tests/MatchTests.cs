@@ -1,4 +1,4 @@
-// Issue 10: a match played from the phones to the results screen and a rematch, and the rules it
+// A match played from the phones to the results screen and a rematch, and the rules it
 // rests on (termination, scores, the pad's parsing, push, jumps, attack parts, platforms).
 using System.Linq;
 using UnityEngine;
@@ -150,7 +150,7 @@ namespace Tests
 			var blows = new System.Collections.Generic.List<BlowParams>();
 			b.onHurt += blows.Add;
 			Hitbox Box(string attack) => a.AttackHandler.GetComponentsInChildren<Hitbox>(true).First(h => h.AttackPart.Attack.name.StartsWith(attack));
-			void Hit(ActorMover target, string attack) => target.GetComponentInChildren<CollisionHandler>().gameObject.SendMessage("OnTriggerEnter2D", Box(attack).GetComponent<Collider2D>());
+			void Hit(ActorMover target, string attack) => target.GetComponentInChildren<CollisionHandler>().gameObject.SendMessage("OnTriggerEnter2D", Box(attack).GetComponent<Collider2D>(), SendMessageOptions.DontRequireReceiver);
 			Hit(a, "Kick");
 			Hit(b, "Kick");
 			Hit(b, "Kick");

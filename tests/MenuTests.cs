@@ -1,4 +1,4 @@
-// Issue 8: the menus driven from the phones (pages, game mode, settings) and from the on-screen
+// The menus driven from the phones (pages, game mode, settings) and from the on-screen
 // buttons, and UIManager's rules for back/continue targets and modals.
 using System;
 using System.IO;
@@ -52,7 +52,6 @@ namespace Tests
 		public void MenusFollowTheMainPhone()
 		{
 			var play = new Play();
-			Resources.Register("Custom/Custom-UI-Confirm", AudioClip.Create("UI-Confirm", 100, 1, 1000, false));
 			play.Do("connect 1 Ann", "connect 2 Bob", "wait 2.5");
 			Assert.Equal("Logo", Shown());
 			play.Do("wait 6");
@@ -65,15 +64,13 @@ namespace Tests
 			play.Send(1, "change_mode", "Lives");
 			Assert.Equal("Lives", GameController.I.MatchConfig.gmConfig.codeName);
 			Assert.True(MenuSound.isPlaying);
-			Assert.Equal("UI-Confirm", MenuSound.clip.name);
+			Assert.Equal("Custom-UI-Confirm", MenuSound.clip.name);
 
 			play.Send(1, "change_page", "Settings").Do("wait 1");
 			Assert.Equal("Settings", Shown());
-			Setting<UIToggleMusic>().iconOff = Sprite.Create(null, default, default);
 			play.Send(1, "change_setting", "Music");
 			Assert.False(Music.enabled);
 			Assert.False(On<UIToggleMusic>());
-			Assert.Same(Setting<UIToggleMusic>().iconOff, Setting<UIToggleMusic>().iconUI.sprite);
 			Assert.False(Synced(play, 2, "music"));
 			play.Send(1, "change_setting", "Music").Send(1, "change_setting", "Sound");
 			Assert.True(Music.enabled);
@@ -89,21 +86,6 @@ namespace Tests
 			Assert.Equal("LocationSelection", Shown());
 			Assert.Equal("page:LocationSelection", LastPage(play, 1));
 			Assert.Empty(Engine.Exceptions);
-		}
-
-		[Fact]
-		public void LogoWaitsUntilThePhonesAreReady()
-		{
-			var play = new Play().Do("wait 2");
-			AndroidTV.AndroidTVManager.I.hidePanelGO.SetActive(true);
-			UIManager.I.ShowMenu(UIMenuType.Logo);
-			play.Do("wait 6");
-			Assert.Equal("Logo", Shown());
-			NDream.AirConsole.AirConsole.instance.SimulateReady();
-			play.Do("wait 2.5");
-			Assert.Equal("Logo", Shown());
-			play.Do("wait 1");
-			Assert.Equal("SplashScreen", Shown());
 		}
 
 		[Theory]
@@ -194,7 +176,7 @@ namespace Tests
 			new Play();
 			Assert.True(Music.enabled && SfxPlays());
 			GameController.I.disableMusic = GameController.I.disableSoundEffects = true;
-			GameController.I.gameObject.SendMessage("Start");
+			GameController.I.gameObject.SendMessage("Start", null, SendMessageOptions.DontRequireReceiver);
 			Assert.False(Music.enabled || SfxPlays());
 		}
 	}

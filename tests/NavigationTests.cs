@@ -1,4 +1,4 @@
-// UIRemoteNavigationManager's rules (issue 5): phone actions to menus and events, and player
+// UIRemoteNavigationManager's rules: phone actions to menus and events, and player
 // numbers to the phones' connection indices.
 using System.Collections.Generic;
 using System.Linq;

@@ -33,7 +33,7 @@ namespace Tests
 			Assert.Equal(new Vector3(-4.5f, 1.5f, 0), orb.transform.position);
 			Material look = orb.GetComponentInChildren<MeshRenderer>().sharedMaterial;
 			Assert.StartsWith("Orb-Ultimate", look.name);
-			VfxClip idle = Object.FindObjectsOfType<VfxClip>().Single(v => v.name.StartsWith("Orb-Ultimate"));
+			VfxClip idle = Object.FindObjectsOfType<VfxClip>().Single(v => v.name.StartsWith("Custom-Orb-Ultimate"));
 			Assert.Equal(orb.transform.position, idle.transform.position);
 
 			// Ann jumps and spins under it: three hits break it and hand her its power.
@@ -41,7 +41,7 @@ namespace Tests
 			{
 				Assert.False(ann.PowerHandler.HasAnyPowerActive());
 				play.Do(Tap(jump: true), "wait 0.1", Tap(attack: true), "wait 1.5");
-				Assert.Equal(hit, look.GetFloat("_Frame"));
+				Assert.Equal(hit, orb.GetComponent<OrbLife>().HitsReceived);
 			}
 			Assert.True(ann.PowerHandler.HasPowerActive(PowerType.Ultimate));
 			Assert.False(bob.PowerHandler.HasAnyPowerActive());

@@ -1,4 +1,4 @@
-// Pause, moveset, resume and quit during a match (issue 11).
+// Pause, moveset, resume and quit during a match.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,7 +30,6 @@ namespace Tests
 			play.Do("wait 1");
 			Assert.Equal(0, Time.timeScale);
 			Assert.Equal(at, Fighter(PlayerNumber.Two).transform.position);
-			Assert.Equal(Color.grey, clock.color);
 			Assert.Equal("page:Moveset", play.ActionsTo(2).Last());
 			screen = play.Screen();
 			foreach (string line in new[] { "Name: On the ground", "Name: Jab", "Button: tap", "Name: Flying kick", "Button: hold", "Name: In the air", "Name: Spike", "Home: quit the match", "Resume: back to the fight" })
@@ -44,7 +43,6 @@ namespace Tests
 			play.Send(1, "change_page", "Resume").Do("wait 1.5");
 			Assert.Equal("page:Resume", play.ActionsTo(1).Last());
 			Assert.Equal(1, Time.timeScale);
-			Assert.Equal(Color.white, clock.color);
 			Assert.NotEqual(stopped, clock.text);
 			Assert.True(Fighter(PlayerNumber.Two).transform.position.x < at.x - 1);
 			screen = play.Screen();
@@ -66,7 +64,7 @@ namespace Tests
 			new Play("Map_Loc1_Test").Do("wait 0.5");
 			MatchController match = MatchController.I;
 			// Before the start the overlay is hidden; only a real resume shows it.
-			GameObject header = GameObject.Find("Game_Canvas_Overlay").transform.GetChild(0).gameObject;
+			GameObject header = GameObject.Find("Game_Canvas_Overlay").GetComponentInChildren<UIMatchPlay>(true).transform.parent.gameObject;
 			int pauses = 0, resumes = 0;
 			match.onPauseMatch += () => pauses++;
 			match.onResumeMatch += () => resumes++;

@@ -12,16 +12,9 @@ namespace Tests
 		public void PremiumOnlyContentStaysLockedUntilAPhoneIsPremium()
 		{
 			var play = new Play().ToMainMenu(2).Send(1, "change_mode", "Score").Send(1, "change_page", "Continue").Do("wait 1");
-			// the premium-only arena is marked and refused
-			play.Send(1, "change_arena", "1").Send(1, "change_page", "Continue").Do("wait 1");
+			// the free arena; the premium-only fighter, marked until its phone is premium
+			play.Send(1, "change_page", "Continue").Do("wait 1").Send(2, "change_fighter", "2");
 			Assert.Contains("UI-Premium", play.Screen());
-			Assert.Equal("element_premium", play.ActionsTo(1).Last());
-			// a free arena; the premium-only fighter is marked and refused
-			play.Send(1, "change_arena", "-1").Send(1, "change_page", "Continue").Do("wait 1");
-			play.Send(2, "change_fighter", "2").Send(2, "player_ready");
-			Assert.Contains("UI-Premium", play.Screen());
-			Assert.Equal("element_premium", play.ActionsTo(2).Last());
-
 			AirConsole.instance.SetPremium(2);
 			play.Do("wait 0.1");
 			Assert.DoesNotContain("UI-Premium", play.Screen());

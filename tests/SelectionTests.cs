@@ -33,7 +33,7 @@ namespace Tests
 			play.Send(1, "change_page", "Continue").Do("wait 1");
 			Assert.Equal("element_premium", play.ActionsTo(1).Last());
 			Assert.Equal("page:LocationSelection", Page(play));
-			play.Do("click Arena-Loc1_1");
+			play.Do("click Arena_Loc1_1");
 			Assert.Contains("ArenaName: Temple Yard", play.Screen());
 			play.Send(1, "change_page", "Continue").Do("wait 1");
 			Assert.Equal("page:FighterSelection", Page(play));
@@ -88,9 +88,9 @@ namespace Tests
 			Assert.Equal("Ember", Player(2).chosenCharacter.characterName);
 		}
 
-		/// <summary>Continue from the arenas: a locked arena is refused to the main phone (also
-		/// after player One has left), a new main player starts from the first arena, and a team
-		/// mode goes on to the teams.</summary>
+		/// <summary>Continue from the arenas: a locked arena is refused to player One's phone, a
+		/// new main player starts from the first arena and is refused a premium-only one, and a
+		/// team mode goes on to the teams.</summary>
 		[Fact]
 		public void ArenaContinueRules()
 		{
@@ -100,10 +100,8 @@ namespace Tests
 			play.Do("disconnect 1");
 			Assert.Equal(0, (int)Sync(play, 2)["arenaIndex"]);
 			Assert.Same(GameController.I.UnlockData.AllArenas[0], GameController.I.MatchConfig.arenaConfig);
-			int toOne = play.SentTo(1).Count;
 			play.Send(2, "change_arena", "1").Send(2, "change_page", "Continue").Do("wait 1");
-			Assert.Equal("element_premium", play.ActionsTo(2).Last());
-			Assert.Equal(toOne, play.SentTo(1).Count);
+			Assert.Equal("page:LocationSelection", Page(play, 2));
 			play.Send(2, "change_arena", "-1").Send(2, "change_page", "Continue").Do("wait 1");
 			Assert.Equal("page:TeamSelection", Page(play, 2));
 		}

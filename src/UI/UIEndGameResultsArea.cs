@@ -149,7 +149,9 @@ namespace WeldeMex.UI {
                 uiEndWinningPlayer.gameObject.SetActive(!isDraw);
                 // Free-for-all: the winner gets the large panel at the first pivot and everyone
                 // else goes in the losers list at the second (everyone, on a draw).
-                if (!isDraw) uiEndWinningPlayer.AssignPlayer(res.GetPlayerState(winningPlNumber));
+                if (!isDraw) {
+                    uiEndWinningPlayer.AssignPlayer(res.GetPlayerState(winningPlNumber));
+                }
                 loserBgArea.gameObject.SetActive(false);
                 losersList.gameObject.SetActive(true);
                 losersList.transform.position = pivotsTr[1].position;
@@ -196,7 +198,9 @@ namespace WeldeMex.UI {
             // Colors and names follow the connection state, so slots are redrawn when connections
             // change.
             playerSlots.ForEach(ui => ui.RefreshColor());
-            if (uiEndWinningPlayer.gameObject.activeSelf) uiEndWinningPlayer.RefreshColor();
+            if (uiEndWinningPlayer.gameObject.activeSelf) {
+                uiEndWinningPlayer.RefreshColor();
+            }
         }
 
         private void HandlePlayerReadyToggle(int plIndex) {

@@ -220,14 +220,13 @@ namespace WeldeMex.UI {
                         var selectedArena = MonoSingleton<GameController>.I.MatchConfig.arenaConfig;
                         // Continue from arena selection is blocked when the arena is not unlocked
                         // (premium signal) or is locked in this build (locked signal); both are
-                        // sent to the main player and OnActionPerformed is skipped.
-                        var mainPlayer = MonoSingleton<GameController>.I.ConnectionsManager.GetMainPlayerConfig().PlayerNumber;
+                        // sent to player One and OnActionPerformed is skipped.
                         if (!MonoSingleton<GameController>.I.UnlockData.IsArenaUnlocked(selectedArena)) {
-                            MonoSingleton<UIRemoteNavigationManager>.I.SendElementPremium(mainPlayer);
+                            MonoSingleton<UIRemoteNavigationManager>.I.SendElementPremium(PlayerNumber.One);
                             return;
                         }
                         if (selectedArena.lockedInBuild) {
-                            MonoSingleton<UIRemoteNavigationManager>.I.SendElementLocked(mainPlayer);
+                            MonoSingleton<UIRemoteNavigationManager>.I.SendElementLocked(PlayerNumber.One);
                             return;
                         }
                     }

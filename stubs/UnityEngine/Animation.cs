@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's animation types (the engine cannot be had here): Animation,
 // AnimationClip, Animator and the animator controllers, as plain state. Nothing is animated:
 // Animation remembers the clip it plays (playing for the clip's length in scaled time), Animator
-// keeps its parameters and the state it was last sent to (CurrentStateName, for the host).
+// keeps the parameters it is given and the state it was last sent to.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -61,10 +61,6 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController;
 
-		public AnimatorOverrideController()
-		{
-		}
-
 		public AnimatorOverrideController(RuntimeAnimatorController controller)
 		{
 			runtimeAnimatorController = controller;
@@ -88,6 +84,7 @@ namespace UnityEngine
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		string currentState;
 
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
@@ -95,23 +92,17 @@ namespace UnityEngine
 			set => m_Controller = value;
 		}
 
-		// Host-facing: the state last given to Play or CrossFade (null before any).
-		public string CurrentStateName { get; private set; }
-
 		#region Parameters
 		public void SetFloat(string name, float value) => floats[name] = value;
-		public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
 		public void SetInteger(string name, int value) => ints[name] = value;
-		public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
 		public void SetBool(string name, bool value) => bools[name] = value;
-		public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
 		// A trigger stays set until a transition would consume it; there are no transitions here.
 		public void SetTrigger(string name) => bools[name] = true;
 		#endregion
 
 		#region States
-		public void Play(string stateName) => CurrentStateName = stateName;
-		public void CrossFade(string stateName, float normalizedTransitionDuration) => CurrentStateName = stateName;
+		public void Play(string stateName) => currentState = stateName;
+		public void CrossFade(string stateName, float normalizedTransitionDuration) => currentState = stateName;
 		#endregion
 	}
 }

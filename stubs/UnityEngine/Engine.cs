@@ -104,13 +104,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls the message on target: the one taking value if given, else the parameterless
-		/// one; false when it has none.</summary>
-		internal static bool Send(object target, string name, object value = null)
+		/// one; nothing when it has none.</summary>
+		internal static void Send(object target, string name, object value = null)
 		{
 			(MethodInfo method, Type arg) pick = default;
 			foreach (var f in Find(target.GetType(), name))
 				if (f.arg == null ? pick.method == null : f.arg.IsInstanceOfType(value)) pick = f;
-			if (pick.method == null) return false;
+			if (pick.method == null) return;
 			try
 			{
 				pick.method.Invoke(target, pick.arg != null ? new[] { value } : null);
@@ -119,7 +119,6 @@ namespace UnityEngine
 			{
 				Report(e.InnerException);
 			}
-			return true;
 		}
 
 		internal static void Report(Exception e)

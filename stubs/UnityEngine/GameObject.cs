@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public sealed class GameObject : Object
 	{
@@ -162,22 +162,12 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
 		/// <summary>Calls that method (private too, parameterless or taking value) on every script here.</summary>
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;
-			bool received = false;
 			foreach (Component c in components.ToArray())
-			{
-				if (!(c is MonoBehaviour) || c.destroyed) continue;
-				received |= Engine.Send(c, methodName, value);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				if (c is MonoBehaviour && !c.destroyed) Engine.Send(c, methodName, value);
 		}
 		#endregion
 	}

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's rendering types (the engine cannot be had here): shaders, materials,
-// textures, sprites, renderers and particle systems as plain state; nothing is drawn. As in Unity,
+// sprites, renderers and particle systems as plain state; nothing is drawn. As in Unity,
 // reading Renderer.material first gives the renderer its own copy of the shared material.
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-		static readonly Dictionary<string, Vector4[]> globalVectorArrays = new Dictionary<string, Vector4[]>();
 
 		Shader()
 		{
@@ -22,9 +21,10 @@ namespace UnityEngine
 			return shader;
 		}
 
-		public static void SetGlobalVectorArray(string name, Vector4[] values) => globalVectorArrays[name] = (Vector4[])values.Clone();
-
-		public static Vector4[] GetGlobalVectorArray(string name) => globalVectorArrays.TryGetValue(name, out Vector4[] v) ? (Vector4[])v.Clone() : null;
+		// Global shader values only change how things are drawn, and nothing is drawn.
+		public static void SetGlobalVectorArray(string name, Vector4[] values)
+		{
+		}
 	}
 
 	public class Material : Object
@@ -59,36 +59,12 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) => colors[name] = value;
 		public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default;
 		public void SetFloat(string name, float value) => floats[name] = value;
-		public float GetFloat(string name) => floats.TryGetValue(name, out float f) ? f : 0f;
-	}
-
-	public class Texture : Object
-	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
-	}
-
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class Sprite : Object
 	{
 		Sprite()
 		{
-		}
-
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return new Sprite { texture = texture, rect = rect };
 		}
 	}
 

@@ -50,7 +50,6 @@ namespace UnityEngine
 			Engine.HierarchyChanged(gameObject, wasActive);
 		}
 
-		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 		#endregion
 
