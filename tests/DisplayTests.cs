@@ -168,11 +168,9 @@ namespace Tests
 		[Fact]
 		public void SoundsAndEffectsStartThroughTheHostsAssetsOnlyWhileUnmuted()
 		{
-			var play = new Play().ToMainMenu(2).Send(1, "change_mode", "Score");
+			var play = new Play().ToMatch(2, seconds: 0);
 			Assert.True(Sounding("Custom-UI-Confirm"));
-			play.Send(1, "change_page", "Continue").Do("wait 1").Send(1, "change_page", "Continue").Do("wait 1");
-			for (int i = 1; i <= 2; i++) play.Send(i, "change_fighter", (i - 1).ToString()).Send(i, "player_ready");
-			play.Do("wait 2").Send(1, "change_page", "Continue").Do("wait 1.2");
+			play.Do("wait 1.2");
 
 			// The countdown ticks from its first second; a mute silences what starts meanwhile, and
 			// its go shows with the start sound for the last second.

@@ -70,15 +70,16 @@ namespace Tests
 		}
 
 		/// <summary>From the main menu: a mode without teams, the first arena, fighters 0,1,2..,
-		/// all ready, then the first match past the controllers screen and its countdown.</summary>
-		public Play ToMatch(int count, string mode = "Score")
+		/// all ready, then the first match past the controllers screen and the given seconds of its
+		/// start (the countdown lasts five).</summary>
+		public Play ToMatch(int count, string mode = "Score", float seconds = 5)
 		{
 			ToMainMenu(count).Send(1, "change_mode", mode).Send(1, "change_page", "Continue").Do("wait 1");
 			Send(1, "change_page", "Continue").Do("wait 1");
 			for (int i = 1; i <= count; i++) Send(i, "change_fighter", (i - 1).ToString());
 			for (int i = 1; i <= count; i++) Send(i, "player_ready");
 			Do("wait 2");
-			return Send(1, "change_page", "Continue").Do("wait 5");
+			return Send(1, "change_page", "Continue").Do("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		public static string Pad(int device, bool left = false, bool right = false, bool up = false, bool down = false, bool attack = false, bool jump = false)
