@@ -47,10 +47,10 @@ namespace WeldeMex
 			actorSMRs = animator.GetComponentsInChildren<SkinnedMeshRenderer>();	
 			actorMRs = animator.GetComponentsInChildren<MeshRenderer>();
 
-			var startingMat = actorSMRs[ 0 ].material;
+			var startingMat = actorSMRs[ 0 ].sharedMaterial;
 			// The weapon is taken to be the first mesh renderer whose material differs from the
 			// body's first skinned mesh material.
-			weaponMR = actorMRs.FirstOrDefault( mr => mr.material != startingMat );
+			weaponMR = actorMRs.FirstOrDefault( mr => mr.sharedMaterial != startingMat );
 
 			actor.onRespawn += HandleRespawn;
 			actor.onJump += HandleJump;
@@ -178,7 +178,9 @@ namespace WeldeMex
 
 			if ( tc.material != null )
 			{
-				SetCustomMaterials( tc.material, tc.material );
+				// Copied so this fighter's colors do not change the shared tint asset.
+				var tintMaterial = new Material( tc.material );
+				SetCustomMaterials( tintMaterial, tintMaterial );
 			}
 		}
 
@@ -247,6 +249,8 @@ namespace WeldeMex
 
 		void ResetBaseMaterials()
 		{
+			characterCurrentMaterial = characterBaseMaterial;
+			weaponCurrentMaterial = weaponBaseMaterial;
 			foreach ( var actorSMR in actorSMRs )
 			{
 				actorSMR.material = characterBaseMaterial;
@@ -265,6 +269,11 @@ namespace WeldeMex
 
 		void AddCharacterMaterial( string suffix )
 		{
+			// Characters without this material keep their current look.
+			if ( GetCharacterMaterial( suffix ) == null )
+			{
+				return;
+			}
 			SetCustomMaterials( GetCharacterMaterial( suffix ), GetCharacterWeaponMaterial( suffix ) );
 		}
 

@@ -16,10 +16,14 @@ namespace WeldeMex
         void LateUpdate()
         {
             // Looks up the first ActorMover in the scene only while none is held, so a destroyed
-            // fighter is replaced by whichever one is found next.
+            // fighter is replaced by whichever one is found next; with none, nothing is shown.
             if (!actorMover)
             {
                 actorMover = FindObjectOfType<ActorMover>();
+                if (!actorMover)
+                {
+                    return;
+                }
             }
 
             uiText.text = Match(actorMover.IsOnGround, "OnGround") + "\n" +

@@ -100,9 +100,9 @@ namespace WeldeMex
         void OnMessage(int device_id, Newtonsoft.Json.Linq.JToken data)
         {
             // Messages from every device arrive here; only those from this mover's player are
-            // used. An unknown device gives a null config and throws.
+            // used. An unknown device has no config and is skipped.
             var pConfig = GameController.I.ConnectionsManager.GetPlayerConfigByDeviceID(device_id);
-            var playerNumber = pConfig.PlayerNumber;
+            var playerNumber = pConfig?.PlayerNumber;
             if (playerNumber != mover.playerNumber)
                 return;
             string el = (string)data["element"];

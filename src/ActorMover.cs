@@ -275,6 +275,8 @@ namespace WeldeMex {
 			MonoSingleton<MatchController>.I.onStartMatch -= this.HandleStartMatch;
 			MonoSingleton<MatchController>.I.onEndMatch -= this.HandleEndMatch;
 			MonoSingleton<MatchController>.I.onResetMatch -= this.HandleResetMatch;
+			MonoSingleton<MatchController>.I.onPauseMatch -= HandlePause;
+			MonoSingleton<MatchController>.I.onResumeMatch -= HandleResume;
 		}
 
 		private void HandlePause() {
@@ -585,7 +587,7 @@ namespace WeldeMex {
 				// Ground is only evaluated while not rising, so a jump leaving a passable ledge
 				// from below is not caught as a landing.
 				if (!this.IsOutOfControl && this.velocity.y <= 0) {
-					this.EdgePassCheck(feetForwardHitResults, feetForwardHitResults_A);
+					this.EdgePassCheck(feetForwardHitResults, feetBackHitResults_A);
 					bool isOnGround = false;
 					if (feetHitResults.hasHit) {
 						// Counts how long the descend input has been held while standing. Passable
@@ -1484,7 +1486,7 @@ namespace WeldeMex {
 		/// After knockback ends, casts along the current velocity from a point backed up behind the
 		/// last position, and snaps onto the first bounceable platform. The corner used is picked
 		/// by the velocity quadrant relative to facing. Purely horizontal or vertical velocity
-		/// leaves it null, and the transform's own offset is used.
+		/// picks no corner, and the body is left where it is.
 		/// </summary>
 		private void CheckRegainControlCollision() {
 			float distance = this.velocity.magnitude * this.GameDeltaTime;
@@ -1505,7 +1507,7 @@ namespace WeldeMex {
 					else if (realVelocity.x < 0 && realVelocity.y > 0) hitBodyTr = this.headTrBack;
 					else if (realVelocity.x > 0 && realVelocity.y < 0) hitBodyTr = this.feetTrForward;
 					else if (realVelocity.x < 0 && realVelocity.y < 0) hitBodyTr = this.feetTrBack;
-					this.RepositionOnHitEdge(platformHit, hitBodyTr);
+					if (hitBodyTr != null) this.RepositionOnHitEdge(platformHit, hitBodyTr);
 					this.ResetVelocity();
 					if (this.debugOutOfControl) {
 						DebugUtilities.DrawCross(this.transform.position, Color.green);

@@ -37,9 +37,8 @@ namespace WeldeMex
 			
 			var powerBehaviour = p.GetComponent<PowerBehaviour>();
 
-			// Only one power runs at a time; stopping all coroutines cancels the previous power's
-			// timer, but its object is not stopped or destroyed here.
-			StopAllCoroutines();
+			// Only one power runs at a time: the previous one is stopped before this one starts.
+			StopCurrentPower();
 			StartCoroutine( HandlePowerCO( powerBehaviour ) );
 
 			onPowerStart.Trigger( powerBehaviour );

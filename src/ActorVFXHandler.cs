@@ -62,8 +62,8 @@ public class ActorVFXHandler : AbstractVFXHandler {
 	}
 
 	private void HandleHurt(BlowParams blowParams) {
-		// Unlike the sound handler, the damage type here is resolved with the defender's config.
-		VfxClip hurtFx = SpawnVFX(GameController.I.VFXManager.GetHurtVFX(blowParams.attackPart.GetDamageType(this.actorMover.cCfg), blowParams.attackPart.strength));
+		// As for the sound, the damage type is resolved with the attacker's config.
+		VfxClip hurtFx = SpawnVFX(GameController.I.VFXManager.GetHurtVFX(blowParams.attackPart.GetDamageType(blowParams.attacker.cCfg), blowParams.attackPart.strength));
 		if (hurtFx != null) {
 			hurtFx.transform.forward = blowParams.pushDirection;
 		}
@@ -111,8 +111,10 @@ public class ActorVFXHandler : AbstractVFXHandler {
 		}
 		var partVfxPrefabs = GameController.I.VFXManager.GetAttackPartVFXs(actorMover.cCfg, attackPart);
 		foreach (VfxClip vfxPrefab in partVfxPrefabs) {
-			// SpawnVFX can return null, but the result is used without a check here.
 			VfxClip vfxClip = SpawnVFX(vfxPrefab);
+			if (vfxClip == null) {
+				continue;
+			}
 			// By default the effect sits at the fighter; spawnOnAttackPart moves it to the part's
 			// position instead.
 			if (vfxPrefab.spawnOnAttackPart) {

@@ -343,8 +343,8 @@ namespace WeldeMex
 
         /// <summary>
         /// Plays main sequence parts in order. Once the combo breaks, later parts are skipped until
-        /// one with resetsComboBreaking is reached. Loops only when looping is set, and stops after
-        /// maxLoops passes when that is enabled.
+        /// one with resetsComboBreaking is reached. Loops only when looping is set and a pass ends
+        /// with the combo unbroken, and stops after maxLoops passes when that is enabled.
         /// </summary>
         IEnumerator PerformMainSequenceCO(AttackParams attackParams)
         {
@@ -433,6 +433,13 @@ namespace WeldeMex
                         playingPart.Complete();
                         currentPlayingAttackPart = null;
 
+#pragma warning disable 0162
+                        if (VISUAL_DEBUG)
+                        {
+                            DisableHighlight(playingPart);
+                        }
+#pragma warning restore 0162
+
                         if (cancelAttack)
                         {
                             if (VERBOSE_ATTACKS)
@@ -445,13 +452,6 @@ namespace WeldeMex
                             Cancel();
                             break;
                         }
-
-#pragma warning disable 0162
-                        if (VISUAL_DEBUG)
-                        {
-                            DisableHighlight(playingPart);
-                        }
-#pragma warning restore 0162
                     }
 
                     // Combo breaking is judged against the next part's requirements using the
@@ -479,7 +479,7 @@ namespace WeldeMex
                 // 0.
                 nLoops++;
 
-            } while (looping && (maxLoops.Off || nLoops < maxLoops.Value));
+            } while (looping && !comboBroken && (maxLoops.Off || nLoops < maxLoops.Value));
 
             EndAttack();
         }
@@ -716,8 +716,8 @@ namespace WeldeMex
         }
 
         /// <summary>
-        /// Adds a new highlighter each time a part plays; DisableHighlight removes only one, and it
-        /// is skipped when the attack is canceled.
+        /// Adds a new highlighter each time a part plays; DisableHighlight removes it when the part
+        /// ends, cancelled or not.
         /// </summary>
         void EnableHiglight(AttackPart part)
         {

@@ -20,7 +20,10 @@ namespace WeldeMex
         void Start()
         {
             attackHandler = FindObjectsOfType<ActorAttackHandler>().FirstOrDefault();
-            attackHandler.onAttackStart += HandleAttack;
+            if (attackHandler != null)
+            {
+                attackHandler.onAttackStart += HandleAttack;
+            }
 
             uiText.text = string.Empty;
         }

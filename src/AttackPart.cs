@@ -242,8 +242,11 @@ namespace WeldeMex
 
                     }
 
-                    // A null target here, for example when no other actor exists, throws.
-                    currentVelocity = (enemyTargetActor.transform.position - transform.position).normalized * projectileVelocity.magnitude;
+                    // With no target, for example when no other actor exists, the course is kept.
+                    if (enemyTargetActor != null)
+                    {
+                        currentVelocity = (enemyTargetActor.transform.position - transform.position).normalized * projectileVelocity.magnitude;
+                    }
                 }
 
                 // movesWholeAttack carries the whole attack object, including sibling parts,

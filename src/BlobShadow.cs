@@ -6,22 +6,20 @@ using UnityEngine.UI;
 /// _ShadowPositions.
 /// </summary>
 public class BlobShadow : MonoBehaviour {
-	static int global_index = 0;
+	static BlobShadow[] owners = new BlobShadow[8];
 	static Vector4[] positions = new Vector4[8];
 
 	private int local_index = 0;
-	
-	private void Awake() {
-		// Every Awake resets the counter, and since Awake runs before Start, instances number from
-		// 0 in Start order; a ninth shadow overflows the array.
-		global_index = 0;
-	}
 
 	private void Start() {
-		local_index = global_index++;
+		// Takes the first slot that no living shadow holds; with all eight held, this one is not
+		// drawn.
+		local_index = System.Array.FindIndex(owners, owner => owner == null);
+		if (local_index >= 0) owners[local_index] = this;
 	}
 
 	private void LateUpdate() {
+		if (local_index < 0) return;
 		positions[local_index] = transform.position;
 		Shader.SetGlobalVectorArray("_ShadowPositions", positions);
 	}

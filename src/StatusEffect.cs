@@ -18,12 +18,12 @@ public class StatusEffect : MonoBehaviour {
 		}
 
 		set {
+			// Any manual set cancels a pending timed SetOff, so a later SetOn is not undone
+			// early.
+			this.CancelInvokeMethod(SetOff);
 			if (_on == value) {
 				return;
 			}
-			// Any manual change cancels a pending timed SetOff, so a later SetOn is not undone
-			// early.
-			this.CancelInvokeMethod(SetOff);
 			_on = value;
 			onChange.Trigger(_on);
 			if (_on) {
@@ -48,7 +48,8 @@ public class StatusEffect : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Starts a new timer each call; an already-on effect keeps its state and only gets the timer.
+	/// Starts a new timer each call, replacing a pending one; an already-on effect keeps its state
+	/// and only gets the timer.
 	/// </summary>
 	public void SetOnTemporary(float duration) {
 		On = true;

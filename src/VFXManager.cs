@@ -128,12 +128,15 @@ namespace WeldeMex
         }
 
         /// <summary>
-        /// Each call adds a new GameObjectPool component with an initial size of 5. A second call
-        /// for the same name replaces the dictionary entry, and the earlier component stays on this
-        /// GameObject.
+        /// Adds a GameObjectPool component with an initial size of 5, once per name; a second call
+        /// for the same name keeps the pool it has.
         /// </summary>
         private void GeneratePool(VfxClip vfxClip)
         {
+            if (poolsDictionary.ContainsKey(vfxClip.name))
+            {
+                return;
+            }
             GameObjectPool gameObjectPool = base.gameObject.AddComponent<GameObjectPool>();
             gameObjectPool.prefab = vfxClip.gameObject;
             gameObjectPool.Initialise(5);
