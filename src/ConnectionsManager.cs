@@ -139,6 +139,8 @@ namespace WeldeMex
                 if (pConfig.IsWaiting)
                     continue;
 
+                nPlayingPlayers++;
+
                 yield return pConfig;
             }
         }

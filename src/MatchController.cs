@@ -327,15 +327,15 @@ namespace WeldeMex
 
         /// <summary>
         /// Stops the clock before the end handlers run, so readers see the final time. When auto
-        /// restart is on, the restart is scheduled alongside the exit, so restartMatchDelay and
-        /// exitMatchSeconds decide which one runs first.
+        /// restart is on, the restart is scheduled alongside the exit (not on a quit), so
+        /// restartMatchDelay and exitMatchSeconds decide which one runs first.
         /// </summary>
         void EndMatch(bool quitting = false)
         {
             matchPlaying = false;
             StopMatchTime();
 
-            if (GameController.I.MatchConfig.autoRestartMatch)
+            if (GameController.I.MatchConfig.autoRestartMatch && !quitting)
                 this.InvokeMethod(RestartMatch, restartMatchDelay);
 
             onEndMatch.Trigger();

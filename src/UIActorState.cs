@@ -112,11 +112,11 @@ namespace WeldeMex
 
             actor = MonoSingleton<MatchController>.I.actorsController.GetActorOfPlayer(this.plNumber);
 
-            // The object is disabled but execution continues, so the subscriptions below need a
-            // non-null actor.
+            // A player without a fighter gets no panel.
             if (!actor)
             {
                 gameObject.SetActive(false);
+                return;
             }
 
             var mConfig = MonoSingleton<GameController>.I.MatchConfig;

@@ -54,13 +54,13 @@ namespace WeldeMex
                 UIActorCursor cursorUI = cursorUiPrefab.DuplicateInstance();
                 cursorUI.Initialise();
                 cursorUI.SetPlayer(plNumber);
-                cursorUI.name = stateUiPrefab.name + " PL" + (int)plNumber;
+                cursorUI.name = cursorUiPrefab.name + " PL" + (int)plNumber;
                 uiActorCursors.Add(cursorUI);
 
                 UIActorHead actorHeadUI = headUiPrefab.DuplicateInstance();
                 actorHeadUI.Initialise();
                 actorHeadUI.SetPlayer(plNumber);
-                actorHeadUI.name = stateUiPrefab.name + " PL" + (int)plNumber;
+                actorHeadUI.name = headUiPrefab.name + " PL" + (int)plNumber;
                 uiActorHeads.Add(actorHeadUI);
             }
 

@@ -148,6 +148,7 @@ namespace WeldeMex.Air
 
         private void InitialiseCallbacks()
         {
+            if (AirConsole.instance == null) return;
             AirConsole.instance.onConnect += OnConnect;
             AirConsole.instance.onDisconnect += OnDisconnect;
             AirConsole.instance.onMessage += OnMessage;
@@ -286,9 +287,8 @@ namespace WeldeMex.Air
 
             if (currentSectionName == SECTION_SPLASHSCREEN)
             {
-                // Sent to newConnectionIndex, not to p, so the page may reach whichever record
-                // currently holds that index.
-                PageChanged("InitialPage", newConnectionIndex);
+                // Sent to the index p holds now, which the refresh above may have shifted.
+                PageChanged("InitialPage", p.currentConnectionIndex);
             }
 
             var unicast = new

@@ -56,11 +56,12 @@ namespace AndroidTV
 
 		void CheckResizeMode()
 		{
-			AndroidUIResizeMode mode = AirConsole.instance.androidUIResizeMode;
+			// Without AirConsole nothing is resized, unless the test mode says so.
+			AndroidUIResizeMode mode = AirConsole.instance ? AirConsole.instance.androidUIResizeMode : AndroidUIResizeMode.NoChange;
 			if(useTestResizeMode)
 				mode = testResizeMode;
 
-			float height = AirConsole.instance.webViewHeight;
+			float height = AirConsole.instance ? AirConsole.instance.webViewHeight : 0;
 			if(useTestResizeMode)
 				height = textResizeHeight;
 
