@@ -70,6 +70,12 @@ namespace Tests
 			Assert.Equal(0, Device(2).ConnectionIndex);
 			Assert.Equal(-1, Device(3).ConnectionIndex);
 			Assert.Equal("WaitForEnd", (string)Last(play, 3, "changed_player_index")["section"]);
+			// Still shifted, phone 1 comes back during the splash screen: the page reaches it.
+			UIRemoteNavigationManager.I.SendChangeMenu(UIMenuType.SplashScreen);
+			play.Do("connect 1 A");
+			Assert.Equal("page:InitialPage", play.ActionsTo(1).Last(a => a.StartsWith("page:")));
+			Assert.Equal(1, Device(1).ConnectionIndex);
+			play.Do("disconnect 1");
 			UIRemoteNavigationManager.I.SendChangeMenu(UIMenuType.MainMenu);
 			Assert.Equal(0, Device(3).ConnectionIndex);
 			Assert.Equal(1, Device(2).ConnectionIndex);

@@ -66,6 +66,45 @@ namespace Tests
 			Assert.Empty(Engine.Exceptions);
 		}
 
+		/// <summary>A model with an arm in the body's material and a sword in its own, with a
+		/// weapon look for invulnerability, and a blocking tint that brings its own material.</summary>
+		[Fact]
+		public void EachFighterKeepsItsOwnLook()
+		{
+			var play = new Play();
+			GameObject prefab = Resources.Load<GameObject>("Prefabs/Fighter");
+			Transform model = prefab.GetComponentInChildren<Animator>().transform;
+			foreach (string part in new[] { "Arm", "Sword" })
+			{
+				var renderer = new GameObject(part).AddComponent<MeshRenderer>();
+				renderer.transform.SetParent(model);
+				renderer.sharedMaterial = part == "Arm" ? model.GetComponent<SkinnedMeshRenderer>().sharedMaterial : Mat("Blade");
+			}
+			Resources.Register("Prefabs/Fighter", prefab);
+			Mat("Characters/ember/emberWeapon-invulnerable").name = "Sword-invulnerable";
+			Material tint = prefab.GetComponent<ActorColorer>().tintBlocking.material = Mat("Tint");
+			play.ToMatch(2);
+			ActorMover one = Fighter(1), two = Fighter(2);
+			Material Look(ActorMover a, string part) => a.GetComponentsInChildren<Renderer>().First(r => r.name == part).sharedMaterial;
+			Material Body(ActorMover a) => a.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial;
+
+			// Invulnerable, the sword takes the weapon's look and the arm the body's.
+			one.Invulnerable.SetOn();
+			Assert.StartsWith("Sword-invulnerable", Look(one, "Sword").name);
+			Assert.StartsWith("Ember-invulnerable", Look(one, "Arm").name);
+			// Blocking, each fighter's tint material takes that fighter's colour; the asset keeps its own.
+			one.Blocking.SetOn();
+			two.Blocking.SetOn();
+			Assert.Equal((Color.red, Color.blue), (Body(one).color, Body(two).color));
+			Assert.Equal(default, tint.color);
+			// A fighter with no invulnerable look keeps the one it has.
+			two.Blocking.SetOff();
+			two.cCfg.codeName = "none";
+			two.Invulnerable.SetOn();
+			Assert.NotNull(Body(two));
+			Assert.Empty(Engine.Exceptions);
+		}
+
 		[Fact]
 		public void DamageTakesTheColourOfItsRangeFromTheRealDamage()
 		{

@@ -51,6 +51,10 @@ namespace Tests
 			Assert.False(life.IsAlive || b.gameObject.activeSelf);
 			p.Do("wait 1.1");
 			Assert.True(life.IsAlive && b.gameObject.activeSelf && b.Invulnerable.On);
+			// Made invulnerable outright meanwhile, it stays so past that while.
+			b.Invulnerable.SetOn();
+			p.Do("wait 1.5");
+			Assert.True(b.Invulnerable.On);
 			Assert.Equal(-1, MatchController.I.scoresController.GetPlayerScore(PlayerNumber.Two));
 			Mode(3);
 			life.ResetMatch();

@@ -140,6 +140,10 @@ namespace Tests
 			string L0(string attackPad, string movePad) => "send 1 {element:'DpadAttack_0',data:{value:{DpadAttack_0:[" + attackPad + "],DpadMove_0:[" + movePad + "],ButtonJump_0:[false]}}}";
 			var read = new[] { L0(P("dt"), P("")), L0(P(""), P("")), L0(P(""), P("lt")) }.Select(line => { p.Do(line); return Read(); });
 			Assert.Equal(new[] { "DA", "D", "L" }, read.ToArray());
+			// A device no player has is passed over.
+			p.Do(Play.Pad(7, right: true));
+			Assert.Equal("L", Read());
+			Assert.Empty(Engine.Exceptions);
 		}
 
 		[Fact]
@@ -234,6 +238,36 @@ namespace Tests
 			// (all over before C's end); hurt cancels the attack.
 			Assert.Equal("AC|ABC|AC|AC|", log);
 			Assert.False(h.IsPerformingMainAttack);
+
+			// Looping with no limit, a broken combo that no later part mends ends the attack.
+			var loop = new GameObject("Loop").AddComponent<Attack>();
+			(loop.looping, loop.maxLoops) = (true, new ToggledInt());
+			foreach (string n in new[] { "A", "B" })
+			{
+				var part = new GameObject(n).AddComponent<AttackPart>();
+				part.transform.SetParent(loop.transform);
+				(part.duration, part.startComboWindow, part.endComboWindow, part.comboRequiresKey) = (0.3f, 0.1f, 0.25f, n == "B");
+			}
+			Resources.Register("Test/Loop", loop.gameObject);
+			log = "";
+			var run = System.Threading.Tasks.Task.Run(() => { h.PerformCustomAttack(loop, false, true); p.Do("wait 1"); });
+			Assert.True(run.Wait(10000));
+			Assert.Equal("A|", log);
+
+			// A homing shot with nobody to chase (one team) keeps its course.
+			Mode(1);
+			Fighter(2).teamNumber = Fighter(1).teamNumber;
+			var shot = new GameObject("Shot").AddComponent<Attack>();
+			var flight = new GameObject("Flight").AddComponent<AttackPart>();
+			flight.transform.SetParent(shot.transform);
+			(flight.duration, flight.projectileVelocity, flight.homing, flight.followActor) = (0.5f, new Vector2(10, 0), true, false);
+			Resources.Register("Test/Shot", shot.gameObject);
+			float from = Fighter(1).transform.position.x;
+			h.PerformCustomAttack(shot);
+			p.Do("wait 0.2");
+			AttackPart fired = Object.FindObjectsOfType<AttackPart>().Single(ap => ap.name == "Flight");
+			Assert.True(fired.transform.position.x > from + 1.5f);
+			Assert.Empty(Engine.Exceptions);
 		}
 
 		[Fact]
@@ -266,6 +300,15 @@ namespace Tests
 			b.Life.HandleHurt(blow);
 			p.Do("wait 0.5");
 			Assert.Equal((1, false), (badLandings, b.IsOutOfControl));
+			// Knocked straight down just above the ground, it comes back under control there.
+			b.OffsetPosition(new Vector2(0, 0.17f));
+			p.Do("wait 0.02");
+			blow.impulse = 1;
+			b.Life.HandleHurt(blow);
+			p.Do("wait 0.5");
+			Assert.True(b.IsOnGround && b.transform.position.y == -2.5f);
+			Assert.Empty(Engine.Exceptions);
+			blow.impulse = 10;
 			// Knocked up from the ground, P1 flies.
 			blow.pushDirection = new Vector2(0.6f, 0.8f);
 			a.Life.HandleHurt(blow);

@@ -101,6 +101,19 @@ namespace Tests
 			Assert.True(bob.PowerHandler.HasPowerActive(type));
 			play.Do("wait 0.4");
 			Assert.False(bob.PowerHandler.HasAnyPowerActive());
+
+			// A power taken while another runs stops that one: Bob's own config comes back.
+			ActorConfig own = bob.aCfg;
+			foreach (PowerType next in new[] { PowerType.Speed, PowerType.Shield })
+			{
+				PowerOrb extra = Object.Instantiate(Resources.Load<PowerOrb>("Prefabs/PowerOrb"));
+				extra.SetPrefab(Resources.Load<PowerBehaviour>("Prefabs/PowerBehaviours/" + next + "-PowerBehaviour"));
+				extra.Spawn();
+				bob.PowerHandler.HandlePickUpPowerOrb(extra);
+			}
+			play.Do("wait 10.5");
+			Assert.Same(own, bob.aCfg);
+			Assert.Empty(bob.GetComponentsInChildren<PowerBehaviour>());
 			Assert.Empty(Engine.Exceptions);
 		}
 

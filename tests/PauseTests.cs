@@ -104,6 +104,10 @@ namespace Tests
 			Assert.Equal(3, results.GetPlayerState(PlayerNumber.One).currentScore);
 			Assert.Equal(2, results.playerStates.Length);
 			Assert.Null(results.teamStates);
+			// Auto restart is on in this scene, but a quit match stays over.
+			play.Do("wait " + (match.restartMatchDelay + GameController.I.MatchConfig.gmConfig.prepareSeconds + 0.5f));
+			Assert.False(match.IsPlaying);
+			Assert.Equal(3, match.scoresController.GetPlayerScore(PlayerNumber.One));
 		}
 	}
 }
