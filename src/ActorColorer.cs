@@ -13,6 +13,7 @@ namespace WeldeMex
 		/// power.
 		/// </summary>
 		static string WEAPON_SUFFIX = "_Weapon";
+		static string TINT_SUFFIX = "_Tint";
 
 		[Header("Feedback")]
 		public TintColor tintOutOfControl;
@@ -178,9 +179,13 @@ namespace WeldeMex
 
 			if ( tc.material != null )
 			{
-				// Copied so this fighter's colors do not change the shared tint asset.
-				var tintMaterial = new Material( tc.material );
-				SetCustomMaterials( tintMaterial, tintMaterial );
+				// Copied once, so this fighter's colors do not change the shared tint asset.
+				var key = tc.material.name + TINT_SUFFIX;
+				if ( !loadedMaterials.ContainsKey( key ) )
+				{
+					loadedMaterials[ key ] = new Material( tc.material );
+				}
+				SetCustomMaterials( loadedMaterials[ key ], loadedMaterials[ key ] );
 			}
 		}
 
