@@ -261,8 +261,7 @@ namespace WeldeMex {
 				for (int i = 0; i < hitboxes.Length; i++) hitboxes[i].GetComponent<MeshRenderer>().enabled = false;
 			}
 
-			ActorAnimator anim = this.GetComponentInChildren<ActorAnimator>();
-			anim.Initialise();
+			this.GetComponentInChildren<ActorAnimator>().Initialise();
 			MonoSingleton<MatchController>.I.onStartMatch += this.HandleStartMatch;
 			MonoSingleton<MatchController>.I.onEndMatch += this.HandleEndMatch;
 			MonoSingleton<MatchController>.I.onResetMatch += this.HandleResetMatch;
@@ -505,89 +504,89 @@ namespace WeldeMex {
 
 			float distance = this.velocity.magnitude * this.GameDeltaTime;
 
-			PlatformHitResults feetForwardHitResults, feetBackHitResults;
+			PlatformHitResults feetForwardDownHitResults, feetForwardSideHitResults;
 			// Forward feet are probed unless the body is moving backward and rising at once,
 			// because only then can neither their underside nor their front side make contact.
 			if (this.MatchFacing(this.velocity).x >= 0 || this.velocity.y <= 0) {
 				if (ActorMover.USE_DIAGONAL_RAYCASTS) {
-					feetForwardHitResults = this.GatherHitResults(this.prevFeetForward, this.feetTrForward, this.velocity.normalized, distance);
-					feetBackHitResults = feetForwardHitResults;
+					feetForwardDownHitResults = this.GatherHitResults(this.prevFeetForward, this.feetTrForward, this.velocity.normalized, distance);
+					feetForwardSideHitResults = feetForwardDownHitResults;
 				}
 				else {
-					feetForwardHitResults = this.GatherHitResults(this.prevFeetForward, this.feetTrForward, Vector2.down, distance);
-					feetBackHitResults = this.GatherHitResults(this.prevFeetForward, this.feetTrForward, this.MatchFacing(Vector2.right), distance);
+					feetForwardDownHitResults = this.GatherHitResults(this.prevFeetForward, this.feetTrForward, Vector2.down, distance);
+					feetForwardSideHitResults = this.GatherHitResults(this.prevFeetForward, this.feetTrForward, this.MatchFacing(Vector2.right), distance);
 				}
 			}
 			else {
-				feetForwardHitResults = new PlatformHitResults();
-				feetBackHitResults = new PlatformHitResults();
+				feetForwardDownHitResults = new PlatformHitResults();
+				feetForwardSideHitResults = new PlatformHitResults();
 			}
-			PlatformHitResults feetBackHitResults_A, feetForwardHitResults_A;
+			PlatformHitResults feetBackDownHitResults, feetBackSideHitResults;
 			if (this.MatchFacing(this.velocity).x <= 0 || this.velocity.y <= 0) {
 				if (ActorMover.USE_DIAGONAL_RAYCASTS) {
-					feetBackHitResults_A = this.GatherHitResults(this.prevFeetBack, this.feetTrBack, this.velocity.normalized, distance);
-					feetForwardHitResults_A = feetBackHitResults_A;
+					feetBackDownHitResults = this.GatherHitResults(this.prevFeetBack, this.feetTrBack, this.velocity.normalized, distance);
+					feetBackSideHitResults = feetBackDownHitResults;
 				}
 				else {
-					feetBackHitResults_A = this.GatherHitResults(this.prevFeetBack, this.feetTrBack, Vector2.down, distance);
-					feetForwardHitResults_A = this.GatherHitResults(this.prevFeetBack, this.feetTrBack, this.MatchFacing(Vector2.left), distance);
+					feetBackDownHitResults = this.GatherHitResults(this.prevFeetBack, this.feetTrBack, Vector2.down, distance);
+					feetBackSideHitResults = this.GatherHitResults(this.prevFeetBack, this.feetTrBack, this.MatchFacing(Vector2.left), distance);
 				}
 			}
 			else {
-				feetBackHitResults_A = new PlatformHitResults();
-				feetForwardHitResults_A = new PlatformHitResults();
+				feetBackDownHitResults = new PlatformHitResults();
+				feetBackSideHitResults = new PlatformHitResults();
 			}
-			PlatformHitResults headForwardHitResults, headBackHitResults;
+			PlatformHitResults headForwardSideHitResults, headForwardUpHitResults;
 			if (this.MatchFacing(this.velocity).x >= 0 || this.velocity.y >= 0) {
 				if (ActorMover.USE_DIAGONAL_RAYCASTS) {
-					headForwardHitResults = this.GatherHitResults(this.prevHeadForward, this.headTrForward, this.velocity.normalized, distance);
-					headBackHitResults = headForwardHitResults;
+					headForwardSideHitResults = this.GatherHitResults(this.prevHeadForward, this.headTrForward, this.velocity.normalized, distance);
+					headForwardUpHitResults = headForwardSideHitResults;
 				}
 				else {
-					headForwardHitResults = this.GatherHitResults(this.prevHeadForward, this.headTrForward, this.MatchFacing(Vector2.right), distance);
-					headBackHitResults = this.GatherHitResults(this.prevHeadForward, this.headTrForward, Vector2.up, distance);
+					headForwardSideHitResults = this.GatherHitResults(this.prevHeadForward, this.headTrForward, this.MatchFacing(Vector2.right), distance);
+					headForwardUpHitResults = this.GatherHitResults(this.prevHeadForward, this.headTrForward, Vector2.up, distance);
 				}
 			}
 			else {
-				headForwardHitResults = new PlatformHitResults();
-				headBackHitResults = new PlatformHitResults();
+				headForwardSideHitResults = new PlatformHitResults();
+				headForwardUpHitResults = new PlatformHitResults();
 			}
-			PlatformHitResults headBackHitResults_A, headForwardHitResults_A;
+			PlatformHitResults headBackSideHitResults, headBackUpHitResults;
 			if (this.MatchFacing(this.velocity).x <= 0 || this.velocity.y >= 0) {
 				if (ActorMover.USE_DIAGONAL_RAYCASTS) {
-					headBackHitResults_A = this.GatherHitResults(this.prevHeadBack, this.headTrBack, this.velocity.normalized, distance);
-					headForwardHitResults_A = headBackHitResults_A;
+					headBackSideHitResults = this.GatherHitResults(this.prevHeadBack, this.headTrBack, this.velocity.normalized, distance);
+					headBackUpHitResults = headBackSideHitResults;
 				}
 				else {
-					headBackHitResults_A = this.GatherHitResults(this.prevHeadBack, this.headTrBack, this.MatchFacing(Vector2.left), distance);
-					headForwardHitResults_A = this.GatherHitResults(this.prevHeadBack, this.headTrBack, Vector2.up, distance);
+					headBackSideHitResults = this.GatherHitResults(this.prevHeadBack, this.headTrBack, this.MatchFacing(Vector2.left), distance);
+					headBackUpHitResults = this.GatherHitResults(this.prevHeadBack, this.headTrBack, Vector2.up, distance);
 				}
 			}
 			else {
-				headBackHitResults_A = new PlatformHitResults();
-				headForwardHitResults_A = new PlatformHitResults();
+				headBackSideHitResults = new PlatformHitResults();
+				headBackUpHitResults = new PlatformHitResults();
 			}
 
 			// Merges the probes into four sides. Feet use the forward down ray, falling back to
 			// the back down ray. The front uses the head forward ray, falling back to the feet
 			// forward ray, and likewise for the back and the head.
-			PlatformHitResults feetHitResults = feetForwardHitResults;
-			if (!feetForwardHitResults.hasHit && feetBackHitResults_A.hasHit) feetHitResults = feetBackHitResults_A;
+			PlatformHitResults feetHitResults = feetForwardDownHitResults;
+			if (!feetForwardDownHitResults.hasHit && feetBackDownHitResults.hasHit) feetHitResults = feetBackDownHitResults;
 
-			PlatformHitResults frontHitResults = headForwardHitResults;
-			if (!headForwardHitResults.hasHit && feetBackHitResults.hasHit) frontHitResults = feetBackHitResults;
+			PlatformHitResults frontHitResults = headForwardSideHitResults;
+			if (!headForwardSideHitResults.hasHit && feetForwardSideHitResults.hasHit) frontHitResults = feetForwardSideHitResults;
 
-			PlatformHitResults backHitResults = headBackHitResults_A;
-			if (!headBackHitResults_A.hasHit && feetForwardHitResults_A.hasHit) backHitResults = feetForwardHitResults_A;
+			PlatformHitResults backHitResults = headBackSideHitResults;
+			if (!headBackSideHitResults.hasHit && feetBackSideHitResults.hasHit) backHitResults = feetBackSideHitResults;
 
-			PlatformHitResults headHitResults = headBackHitResults;
-			if (!headBackHitResults.hasHit && headForwardHitResults_A.hasHit) headHitResults = headForwardHitResults_A;
+			PlatformHitResults headHitResults = headForwardUpHitResults;
+			if (!headForwardUpHitResults.hasHit && headBackUpHitResults.hasHit) headHitResults = headBackUpHitResults;
 
 			if (this.enableGroundCollisions) {
 				// Ground is only evaluated while not rising, so a jump leaving a passable ledge
 				// from below is not caught as a landing.
 				if (!this.IsOutOfControl && this.velocity.y <= 0) {
-					this.EdgePassCheck(feetForwardHitResults, feetBackHitResults_A);
+					this.EdgePassCheck(feetForwardDownHitResults, feetBackDownHitResults);
 					bool isOnGround = false;
 					if (feetHitResults.hasHit) {
 						// Counts how long the descend input has been held while standing. Passable
@@ -597,9 +596,7 @@ namespace WeldeMex {
 						else this.ledgeDescentTimer = 0f;
 
 						foreach (PlatformHit platformHit in feetHitResults.hits) {
-							Direction platformDir = platformHit.hitEdgeDirection;
-
-							if (platformDir == Direction.Up) {
+							if (platformHit.hitEdgeDirection == Direction.Up) {
 								bool canStand = false;
 								if (platformHit.platform.isWalkable) {
 									// Attack parts that pass through ledges still stand on
@@ -669,11 +666,9 @@ namespace WeldeMex {
 						}
 					}
 
-					// Despite its name, hasAnyFrontHit records whether a wall latch happened on
-					// either side. hasAnyBackHit holds the front-side hit result.
-					bool hasAnyFrontHit = false;
-					bool hasAnyBackHit = frontHitResults.hasHit && frontHitResults.hits.Any(h => !h.platform.isPassable && h.platform.isWall);
-					if (hasAnyBackHit) {
+					bool hasLatchedWall = false;
+					bool hasAnyFrontHit = frontHitResults.hasHit && frontHitResults.hits.Any(h => !h.platform.isPassable && h.platform.isWall);
+					if (hasAnyFrontHit) {
 						if (this.MatchFacing(this.velocity).x > 0) {
 							foreach (PlatformHit platformHit in frontHitResults.hits) {
 								if (!this.CheckEdgeAlignment(platformHit, this.AlignToFacing(Direction.Left))) continue;
@@ -684,15 +679,15 @@ namespace WeldeMex {
 								// Latching needs both the hit and the head on that side touching
 								// the wall, so a low ledge hit only by the feet blocks the body
 								// but is not hugged.
-								if (platformHit.platform.isWallLatchable && headForwardHitResults.hasHit) {
+								if (platformHit.platform.isWallLatchable && headForwardSideHitResults.hasHit) {
 									this.HugWall(platformHit.hitEdgeDirection);
-									hasAnyFrontHit = true;
+									hasLatchedWall = true;
 								}
 							}
 						}
 					}
-					bool hasAnyBackHit_A = backHitResults.hasHit && backHitResults.hits.Any(h => !h.platform.isPassable && h.platform.isWall);
-					if (hasAnyBackHit_A) {
+					bool hasAnyBackHit = backHitResults.hasHit && backHitResults.hits.Any(h => !h.platform.isPassable && h.platform.isWall);
+					if (hasAnyBackHit) {
 						if (this.MatchFacing(this.velocity).x < 0) {
 							foreach (PlatformHit platformHit in backHitResults.hits) {
 								if (!this.CheckEdgeAlignment(platformHit, this.AlignToFacing(Direction.Right))) continue;
@@ -700,17 +695,17 @@ namespace WeldeMex {
 								if (ActorMover.VERBOSE_WALL_STOPS) Debug.Log("Stop at BACK - hit " + platformHit.hitEdgeDirection + " edge");
 								this.ResetVelocityX();
 								this.RepositionOnHitEdge(platformHit);
-								if (platformHit.platform.isWallLatchable && headBackHitResults_A.hasHit) {
+								if (platformHit.platform.isWallLatchable && headBackSideHitResults.hasHit) {
 									this.HugWall(platformHit.hitEdgeDirection);
-									hasAnyFrontHit = true;
+									hasLatchedWall = true;
 								}
 							}
 						}
 					}
 					// Wall hugging ends when no latch happened this step and the body is either
 					// moving sideways or no longer touching a wall on either side.
-					if (!hasAnyFrontHit) {
-						if (System.Math.Abs(this.velocity.x) > 0f || (!hasAnyBackHit_A && !hasAnyBackHit)) {
+					if (!hasLatchedWall) {
+						if (System.Math.Abs(this.velocity.x) > 0f || (!hasAnyBackHit && !hasAnyFrontHit)) {
 							this.ResetHugWall();
 						}
 					}
@@ -780,7 +775,7 @@ namespace WeldeMex {
 		private bool RetrieveHitEdgeDirection(ref PlatformHit platformHit) {
 			Vector2 prevP = platformHit.prevFromPoint;
 			Vector2 nowP = platformHit.hit.point;
-			List<Direction> direction = this.VectorToDirections(platformHit.hitVector);
+			List<Direction> directions = this.VectorToDirections(platformHit.hitVector);
 			if (ActorMover.DEBUG_DRAW_COLLISIONS) {
 				Debug.DrawLine(prevP, nowP, Color.yellow, 0f);
 				DebugUtilities.DrawCross(nowP, Color.yellow * 0.7f, 0f);
@@ -806,25 +801,25 @@ namespace WeldeMex {
 			// The sides are tested in a fixed order: bottom, right, left, top. The first side that
 			// matches wins. A segment through a corner is therefore classed as the earlier side.
 			// While unaligned edges are allowed, every side is tested whatever the ray direction.
-			if (ALLOW_UNALIGNED_EDGES || direction.Contains(Direction.Up)) {
+			if (ALLOW_UNALIGNED_EDGES || directions.Contains(Direction.Up)) {
 				if (this.DetectEdge(ref intersectionPoint, prevP, nowP, BR, BL)) {
 					hitEdgeDirection = Direction.Down;
 					if (ActorMover.DEBUG_DRAW_COLLISIONS) Debug.DrawLine(platformHit.collider.transform.TransformPointUnscaled(BR), platformHit.collider.transform.TransformPointUnscaled(BL), Color.green, 1.0f);
 				}
 			}
-			if (hitEdgeDirection == Direction.Still && (ALLOW_UNALIGNED_EDGES || direction.Contains(Direction.Left))) {
+			if (hitEdgeDirection == Direction.Still && (ALLOW_UNALIGNED_EDGES || directions.Contains(Direction.Left))) {
 				if (this.DetectEdge(ref intersectionPoint, prevP, nowP, TR, BR)) {
 					hitEdgeDirection = Direction.Right;
 					if (ActorMover.DEBUG_DRAW_COLLISIONS) Debug.DrawLine(platformHit.collider.transform.TransformPointUnscaled(TR), platformHit.collider.transform.TransformPointUnscaled(BR), Color.green, 1.0f);
 				}
 			}
-			if (hitEdgeDirection == Direction.Still && (ALLOW_UNALIGNED_EDGES || direction.Contains(Direction.Right))) {
+			if (hitEdgeDirection == Direction.Still && (ALLOW_UNALIGNED_EDGES || directions.Contains(Direction.Right))) {
 				if (this.DetectEdge(ref intersectionPoint, prevP, nowP, BL, TL)) {
 					hitEdgeDirection = Direction.Left;
 					if (ActorMover.DEBUG_DRAW_COLLISIONS) Debug.DrawLine(platformHit.collider.transform.TransformPointUnscaled(BL), platformHit.collider.transform.TransformPointUnscaled(TL), Color.green, 1.0f);
 				}
 			}
-			if (hitEdgeDirection == Direction.Still && (ALLOW_UNALIGNED_EDGES || direction.Contains(Direction.Down))) {
+			if (hitEdgeDirection == Direction.Still && (ALLOW_UNALIGNED_EDGES || directions.Contains(Direction.Down))) {
 				if (this.DetectEdge(ref intersectionPoint, prevP, nowP, TL, TR)) {
 					hitEdgeDirection = Direction.Up;
 					if (ActorMover.DEBUG_DRAW_COLLISIONS) Debug.DrawLine(platformHit.collider.transform.TransformPointUnscaled(TL), platformHit.collider.transform.TransformPointUnscaled(TR), Color.green, 1.0f);
@@ -884,10 +879,10 @@ namespace WeldeMex {
 		/// sideways speed is cut once. hasPassedEdge then stays true until the body leaves the
 		/// ground or turns, so it stops only once per edge.
 		/// </summary>
-		private void EdgePassCheck(PlatformHitResults feetAnteDownHit, PlatformHitResults feetBackHit) {
+		private void EdgePassCheck(PlatformHitResults feetForwardDownHit, PlatformHitResults feetBackDownHit) {
 			if (!this.aCfg.canStopAtEdges) return;
 
-			if (!feetAnteDownHit.hasHit && feetBackHit.hasHit && this.isOnGround) {
+			if (!feetForwardDownHit.hasHit && feetBackDownHit.hasHit && this.isOnGround) {
 				bool stopAtEdge = !((this.velocity.x < 0 && this.input.left) || (this.velocity.x > 0 && this.input.right) || this.hasPassedEdge);
 				if (stopAtEdge && this.IsSkippingEdges) stopAtEdge = false;
 				if (stopAtEdge) {
@@ -1501,12 +1496,12 @@ namespace WeldeMex {
 				if (hitResults.hits.Any(h => h.platform.CanBounceOn(h))) {
 					PlatformHit platformHit = hitResults.hits.First(h => h.platform.CanBounceOn(h));
 					Debug.Log("HAS HIT " + platformHit);
-					Vector2 realVelocity = this.MatchFacing(this.velocity);
+					Vector2 facingVelocity = this.MatchFacing(this.velocity);
 					Transform hitBodyTr = null;
-					if (realVelocity.x > 0 && realVelocity.y > 0) hitBodyTr = this.headTrForward;
-					else if (realVelocity.x < 0 && realVelocity.y > 0) hitBodyTr = this.headTrBack;
-					else if (realVelocity.x > 0 && realVelocity.y < 0) hitBodyTr = this.feetTrForward;
-					else if (realVelocity.x < 0 && realVelocity.y < 0) hitBodyTr = this.feetTrBack;
+					if (facingVelocity.x > 0 && facingVelocity.y > 0) hitBodyTr = this.headTrForward;
+					else if (facingVelocity.x < 0 && facingVelocity.y > 0) hitBodyTr = this.headTrBack;
+					else if (facingVelocity.x > 0 && facingVelocity.y < 0) hitBodyTr = this.feetTrForward;
+					else if (facingVelocity.x < 0 && facingVelocity.y < 0) hitBodyTr = this.feetTrBack;
 					if (hitBodyTr != null) this.RepositionOnHitEdge(platformHit, hitBodyTr);
 					this.ResetVelocity();
 					if (this.debugOutOfControl) {
