@@ -128,11 +128,11 @@ namespace WeldeMex
 
 			// Velocity is normalised by max ground speed, so 1 means full run; values above 1 are
 			// possible in the air or when knocked back.
-			var x = actorMover.Velocity.x / actorMover.aCfg.maxGroundSpeedX;
+			var normalizedVelocityX = actorMover.Velocity.x / actorMover.aCfg.maxGroundSpeedX;
 			// Any nonzero horizontal velocity counts as moving, except while out of control.
-			var m = Mathf.Abs( x ) > 0f && !actorMover.IsOutOfControl;
-			animator.SetBool( "Moving", m );
-			animator.SetFloat( "Velocity X", Mathf.Abs( x ) );
+			var isMoving = Mathf.Abs( normalizedVelocityX ) > 0f && !actorMover.IsOutOfControl;
+			animator.SetBool( "Moving", isMoving );
+			animator.SetFloat( "Velocity X", Mathf.Abs( normalizedVelocityX ) );
 		}
 
 		void CrossToState( string stateName, float crossTime = 0f )

@@ -72,22 +72,22 @@ namespace WeldeMex
         public bool jumpPressed
         {
             get {
-                var b = jumpFirstClick > 0;
+                var pressed = jumpFirstClick > 0;
                 jumpFirstClick--;
                 if ( jumpFirstClick < 0 )
                     jumpFirstClick = 0;
-                return b;
+                return pressed;
             }
         }
 
         public bool attackPressed
         {
             get {
-                var b = attackReleaseClick > 0;
+                var pressed = attackReleaseClick > 0;
                 attackReleaseClick--;
                 if (attackReleaseClick < 0)
                     attackReleaseClick = 0;
-                return b;
+                return pressed;
             }
         }
 
@@ -105,12 +105,12 @@ namespace WeldeMex
             var playerNumber = pConfig?.PlayerNumber;
             if (playerNumber != mover.playerNumber)
                 return;
-            string el = (string)data["element"];
-            if (el == null)
+            string element = (string)data["element"];
+            if (element == null)
                 return;
             // The last character of the element name gives the layout index; 0 is the single-pad
             // layout where the pad both moves and attacks.
-            int buttonIndex = int.Parse(el.Substring(el.Length - 1));
+            int buttonIndex = int.Parse(element.Substring(element.Length - 1));
 
             var json = data["data"];
             var value = json["value"];
@@ -214,17 +214,17 @@ namespace WeldeMex
             }
         }
 
-        bool checkRelease(Newtonsoft.Json.Linq.JToken value, string name, ref bool v)
+        bool checkRelease(Newtonsoft.Json.Linq.JToken value, string name, ref bool lastState)
         {
             var jArray = value[name] as Newtonsoft.Json.Linq.JArray;
-            bool b = v;
-            v = (bool)jArray[jArray.Count - 1];
+            bool previous = lastState;
+            lastState = (bool)jArray[jArray.Count - 1];
             for (var i = 0; i < jArray.Count; i++)
             {
-                bool bb = (bool)jArray[i];
-                if (b && !bb)
+                bool current = (bool)jArray[i];
+                if (previous && !current)
                     return true;
-                b = bb;
+                previous = current;
             }
             return false;
         }

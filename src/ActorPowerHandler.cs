@@ -31,11 +31,11 @@ namespace WeldeMex
 		{
 			powerOrb.HandlePickUp();
 
-			var p = Instantiate( powerOrb.powerBehaviourPrefab.gameObject );
-			p.transform.SetParent( transform );
-			p.transform.localPosition = Vector3.zero;
+			var powerObject = Instantiate( powerOrb.powerBehaviourPrefab.gameObject );
+			powerObject.transform.SetParent( transform );
+			powerObject.transform.localPosition = Vector3.zero;
 			
-			var powerBehaviour = p.GetComponent<PowerBehaviour>();
+			var powerBehaviour = powerObject.GetComponent<PowerBehaviour>();
 
 			// Only one power runs at a time: the previous one is stopped before this one starts.
 			StopCurrentPower();

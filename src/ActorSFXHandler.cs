@@ -149,8 +149,8 @@ public class ActorSFXHandler : AbstractSFXHandler {
 	}
 
 	private void PlaySFX(FeedbackType type, bool playSeparately=false, bool reparent=true) {
-		AudioClip sfxPrefab = GameController.I.SFXManager.GetCharacterSFX(actorMover.cCfg, type);
-		PlaySFX(sfxPrefab, playSeparately, reparent);
+		AudioClip sfxClip = GameController.I.SFXManager.GetCharacterSFX(actorMover.cCfg, type);
+		PlaySFX(sfxClip, playSeparately, reparent);
 	}
 }
 }

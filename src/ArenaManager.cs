@@ -21,16 +21,16 @@ namespace WeldeMex
 			// Starts at 1, so the scene at build index 0 is never listed.
 			for (var sceneIndex = 1; sceneIndex < SceneManager.sceneCountInBuildSettings; sceneIndex++)
 			{
-				var st = SceneUtility.GetScenePathByBuildIndex(sceneIndex);
+				var scenePath = SceneUtility.GetScenePathByBuildIndex(sceneIndex);
 
 				// Find last "/" and "."
 				// add +- 1 to avoid including signs
 				// in the string
 				// This is faster than doing replace on
 				// the whole path and then Substring again
-				int s = st.LastIndexOf("/");
+				int lastSlashIndex = scenePath.LastIndexOf("/");
 				// "Assets/Scenes/Map_A_1.unity" becomes "Map_A_1".
-				scenesInBuild.Add(st.Substring(s + 1, st.LastIndexOf(".") - s - 1));
+				scenesInBuild.Add(scenePath.Substring(lastSlashIndex + 1, scenePath.LastIndexOf(".") - lastSlashIndex - 1));
 			}
 		}
 		

@@ -171,9 +171,9 @@ namespace WeldeMex
         /// </summary>
         public void ResetState()
         {
-            foreach (var attack in mainSequenceParts)
+            foreach (var part in mainSequenceParts)
             {
-                attack.ResetState();
+                part.ResetState();
             }
 
             StopAllCoroutines();

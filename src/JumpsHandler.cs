@@ -24,9 +24,9 @@ public class JumpsHandler
 		jumpsCounter++;
 	}
 
-	public void ForceJumpCounter(int v)
+	public void ForceJumpCounter(int jumpCount)
 	{
-		jumpsCounter = v;
+		jumpsCounter = jumpCount;
 	}
 
 	public void ForceJumpCounterToMax()

@@ -437,7 +437,7 @@ namespace WeldeMex
             onResumeMatch.Trigger();
         }
 
-        public void ShowOverlays(bool b)
+        public void ShowOverlays(bool show)
         {
             // Iterating a Transform yields only its direct children, so the self check never
             // matches. Only first-level children are toggled.
@@ -446,7 +446,7 @@ namespace WeldeMex
                 if (t == overlayHeaderCanvasGO.transform)
                     continue;
 
-                t.gameObject.SetActive(b);
+                t.gameObject.SetActive(show);
             }
         }
     }

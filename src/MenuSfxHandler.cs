@@ -24,25 +24,25 @@ namespace WeldeMex
             MonoSingleton<UIManager>.I.OnActionPerformed += HandleActionPerformed;
         }
 
-        void HandleChangeGameMode(GameModeConfig obj)
+        void HandleChangeGameMode(GameModeConfig gmConfig)
         {
             PlayConfirm();
         }
 
-        void HandleChangeFighter(int arg1, int arg2)
+        void HandleChangeFighter(int plIndex, int direction)
         {
         }
 
-        void HandleChangeArena(int obj)
+        void HandleChangeArena(int direction)
         {
             PlayGeneric();
         }
 
-        void HandleChangeTeam(int arg1, TeamNumber arg2)
+        void HandleChangeTeam(int plIndex, TeamNumber teamNumber)
         {
         }
 
-        void HandleChangeSetting(string obj)
+        void HandleChangeSetting(string settingName)
         {
             PlayConfirm();
         }

@@ -104,9 +104,9 @@ namespace WeldeMex
 
             if (GameController.I.MatchConfigManager.TeamsAreEnabled)
             {
-                int maxTeamScore = teamStates.Max(ps => ps.Value.currentScore);
-                int teamsInFirstPlace = teamStates.Values.Count(ps => ps.currentScore == maxTeamScore);
-                winningTeamNumber = teamStates.First(ps => ps.Value.currentScore == maxTeamScore).Key;
+                int maxTeamScore = teamStates.Max(ts => ts.Value.currentScore);
+                int teamsInFirstPlace = teamStates.Values.Count(ts => ts.currentScore == maxTeamScore);
+                winningTeamNumber = teamStates.First(ts => ts.Value.currentScore == maxTeamScore).Key;
                 if (teamsInFirstPlace > 1)
                     winningTeamNumber = TeamNumber.NONE;
 

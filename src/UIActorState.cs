@@ -189,9 +189,9 @@ namespace WeldeMex
             SetDamageValue(toValue);
         }
 
-        void SetDamageValue(int v)
+        void SetDamageValue(int damageValue)
         {
-            damageTextUI.text = v.ToString("0") + "<size=40>%</size>";
+            damageTextUI.text = damageValue.ToString("0") + "<size=40>%</size>";
             // Ranges are read in array order and the last match wins, so they must be sorted by
             // ascending fromValue.
             foreach (ColorRange range in colorRanges)

@@ -85,14 +85,14 @@ namespace AndroidTV
 			if(mode == AndroidUIResizeMode.ResizeCameraAndReferenceResolution)
 			{
 				// Fixed at 1080 whatever the real screen height is.
-				int screenHeight = 1080; 
+				int referenceHeight = 1080; 
 
-				UnityEngine.UI.CanvasScaler[] cs = FindObjectsOfType<UnityEngine.UI.CanvasScaler>();
-				for(int i =0; i < cs.Length;i++)
+				UnityEngine.UI.CanvasScaler[] canvasScalers = FindObjectsOfType<UnityEngine.UI.CanvasScaler>();
+				for(int i =0; i < canvasScalers.Length;i++)
 				{
 					// height is a float, so the division is not integer. With height 50: 1080 /
 					// 1030 * 1080 ≈ 1132.4. The width stays as it was.
-					cs[i].referenceResolution = new Vector2(cs[i].referenceResolution.x, screenHeight / (screenHeight - height) * screenHeight);
+					canvasScalers[i].referenceResolution = new Vector2(canvasScalers[i].referenceResolution.x, referenceHeight / (referenceHeight - height) * referenceHeight);
 				}
 			}
 				

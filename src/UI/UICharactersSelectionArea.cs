@@ -94,9 +94,9 @@ public class UICharactersSelectionArea : MonoBehaviour {
 
     #region player events
     private void HandlePlayerDisconnect(int plIndex) {
-        var trolleyThatWantedToTravelToTheMoon = GameController.I.ConnectionsManager.GetPlayerConfigByPlayerIndex(plIndex);
-        SetReady(trolleyThatWantedToTravelToTheMoon.PlayerNumber, false);
-        ResetCharacter(trolleyThatWantedToTravelToTheMoon.PlayerNumber);
+        var plConfig = GameController.I.ConnectionsManager.GetPlayerConfigByPlayerIndex(plIndex);
+        SetReady(plConfig.PlayerNumber, false);
+        ResetCharacter(plConfig.PlayerNumber);
     }
     private void ResetCharacter(PlayerNumber plNumber) {
         states[plNumber].selectedCharacter = 0;

@@ -24,8 +24,8 @@ public class UIColoredCustomMaterial : MonoBehaviour {
         if (images.Length > 0) {
             material = new Material(images[0].material);
             material.name = material + "_RUNTIME";
-            foreach (var i in images) {
-                i.material = material;
+            foreach (var image in images) {
+                image.material = material;
             }
         }
     }

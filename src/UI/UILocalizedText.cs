@@ -11,9 +11,9 @@ public class UILocalizedText : MonoBehaviour {
     /// Applies the text immediately, then again whenever the language changes.
     /// </summary>
     void Start () {
-        var m = LanguageManager.Instance;
-        m.OnChangeLanguage += OnChangeLanguage;
-        OnChangeLanguage(m);
+        var languageManager = LanguageManager.Instance;
+        languageManager.OnChangeLanguage += OnChangeLanguage;
+        OnChangeLanguage(languageManager);
     }
 
     void OnDestroy () {

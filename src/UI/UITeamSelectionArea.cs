@@ -109,14 +109,14 @@ namespace WeldeMex.UI {
         /// The parameter is the player index from the connections manager; the player's slot is
         /// emptied and both team and ready are cleared and broadcast.
         /// </summary>
-        private void HandlePlayerDisconnect(int obj) {
-            PlayerConfig playerConfigByPlayerIndex = MonoSingleton<GameController>.I.ConnectionsManager.GetPlayerConfigByPlayerIndex(obj);
-            UITeamSlot currentPlayerSlot = this.GetCurrentPlayerSlot(playerConfigByPlayerIndex.PlayerNumber);
+        private void HandlePlayerDisconnect(int plIndex) {
+            PlayerConfig plConfig = MonoSingleton<GameController>.I.ConnectionsManager.GetPlayerConfigByPlayerIndex(plIndex);
+            UITeamSlot currentPlayerSlot = this.GetCurrentPlayerSlot(plConfig.PlayerNumber);
             if (currentPlayerSlot != null) {
                 currentPlayerSlot.RemovePlayer();
             }
-            this.SetReady(playerConfigByPlayerIndex.PlayerNumber, false);
-            this.SetTeam(playerConfigByPlayerIndex.PlayerNumber, TeamNumber.NONE);
+            this.SetReady(plConfig.PlayerNumber, false);
+            this.SetTeam(plConfig.PlayerNumber, TeamNumber.NONE);
         }
 
         /// <summary>
