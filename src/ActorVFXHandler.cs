@@ -217,14 +217,12 @@ public class ActorVFXHandler : AbstractVFXHandler {
 	
 	private VfxClip SpawnCharacterVFX(FeedbackType type) {
 		VfxClip vfxPrefab = GameController.I.VFXManager.GetCharacterVFX(actorMover.cCfg, type);
-		var vfxClip = SpawnVFX(vfxPrefab);
-		return vfxClip;
+		return SpawnVFX(vfxPrefab);
 	}
 	
 	private VfxClip StartLoopCharacterVFX(FeedbackType type) {
 		VfxClip vfxPrefab = GameController.I.VFXManager.GetCharacterVFX(actorMover.cCfg, type);
-		var vfxClip = StartLoop(vfxPrefab);
-		return vfxClip;
+		return StartLoop(vfxPrefab);
 	}
 
 	private void StopLoopCharacterVFX(FeedbackType type) {

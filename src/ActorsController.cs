@@ -71,7 +71,7 @@ namespace WeldeMex
         {
             foreach(var pl in GameController.I.ConnectionsManager.GetAllPlayingPlayerConfigs())
             {
-                var a = (ActorMover)Instantiate(actorToSpawn);
+                var a = Instantiate(actorToSpawn);
                 var actorMover = a.GetComponent<ActorMover>();
                 actorMover.playerNumber = pl.PlayerNumber;
                 actorMover.teamNumber = pl.teamNumber;
@@ -160,7 +160,7 @@ namespace WeldeMex
 
         public ActorMover GetClosestActorNotMe(Vector2 pos, PlayerNumber playerNumber)
         {
-            return GetClosest(allActors.Where(a => a.playerNumber != playerNumber), (Vector3)pos);
+            return GetClosest(allActors.Where(a => a.playerNumber != playerNumber), pos);
         }
 
         public ActorMover GetActorOfPlayer(PlayerNumber playerNumber)

@@ -32,8 +32,7 @@ namespace WeldeMex
     		{
                 // The image name uses the lower-cased ArenaPath. Scene and prefab lookups keep the
                 // original case.
-                Sprite ret = Resources.Load<Sprite>("ArenaImages/arena_image_" + ArenaPath.ToLower());
-				return ret;
+				return Resources.Load<Sprite>("ArenaImages/arena_image_" + ArenaPath.ToLower());
 			}
 		}
 

@@ -69,8 +69,7 @@ namespace WeldeMex
         public void HandlePrepareMatch()
         {
             targetTransforms.Clear();
-            IEnumerable<ActorMover> actors = MonoSingleton<MatchController>.I.actorsController.Actors;
-            foreach (ActorMover actor in actors)
+            foreach (ActorMover actor in MonoSingleton<MatchController>.I.actorsController.Actors)
             {
                 AddTargetTransform(actor.transform);
                 ActorMover mover = actor;
@@ -83,8 +82,7 @@ namespace WeldeMex
                     AddTargetTransform(mover.transform);
                 };
             }
-            CameraFocus[] focuses = FindObjectsOfType<CameraFocus>();
-            foreach (CameraFocus cameraFocus in focuses)
+            foreach (CameraFocus cameraFocus in FindObjectsOfType<CameraFocus>())
             {
                 AddTargetTransform(cameraFocus.transform);
             }
@@ -95,7 +93,7 @@ namespace WeldeMex
 
         public void AddTargetTransform(Transform targetTr)
         {
-            if (!(targetTr == null) && !targetTransforms.Contains(targetTr))
+            if (targetTr != null && !targetTransforms.Contains(targetTr))
             {
                 targetTransforms.Add(targetTr);
             }
@@ -103,7 +101,7 @@ namespace WeldeMex
 
         public void RemoveTargetTransform(Transform targetTr)
         {
-            if (!(targetTr == null) && targetTransforms.Contains(targetTr))
+            if (targetTr != null && targetTransforms.Contains(targetTr))
             {
                 targetTransforms.Remove(targetTr);
             }
@@ -187,8 +185,7 @@ namespace WeldeMex
             float wantedZ = (applyZoom ? clampedZ : currentZ);
             float wantedX = (applyPosition ? Mathf.Clamp(targetCenter.x, -xWorldLimit, xWorldLimit) : base.transform.position.x);
             float wantedY = (applyPosition ? Mathf.Clamp(targetCenter.y, -yWorldLimit, yWorldLimit) : base.transform.position.y);
-            Vector3 result = new Vector3(wantedX, wantedY, wantedZ);
-            return result;
+            return new Vector3(wantedX, wantedY, wantedZ);
         }
     }
 }

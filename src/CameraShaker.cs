@@ -1,5 +1,4 @@
 using DG.Tweening;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace WeldeMex
@@ -20,8 +19,7 @@ namespace WeldeMex
         /// </summary>
         private void Start()
         {
-            IEnumerable<ActorMover> actors = MonoSingleton<MatchController>.I.actorsController.Actors;
-            foreach (ActorMover actor in actors)
+            foreach (ActorMover actor in MonoSingleton<MatchController>.I.actorsController.Actors)
             {
                 actor.onDeath += delegate(ActorMover deadActor)
                 {

@@ -41,8 +41,7 @@ namespace WeldeMex
 		{
 			get
 			{
-				Sprite sprite = Resources.Load<Sprite>("CharacterPortraits/portrait_character_" + codeName);
-				return sprite;
+				return Resources.Load<Sprite>("CharacterPortraits/portrait_character_" + codeName);
 			}
 		}
 
@@ -50,8 +49,7 @@ namespace WeldeMex
 		{
 			get
 			{
-				Material mat = Resources.Load<Material>("CharacterPortraits/Materials/portrait_character_" + codeName);
-				return mat;
+				return Resources.Load<Material>("CharacterPortraits/Materials/portrait_character_" + codeName);
 			}
 		}
 
@@ -59,8 +57,7 @@ namespace WeldeMex
 		{
 			get
 			{
-				Sprite ret = Resources.Load<Sprite>("CharacterIcons/icon_character_" + codeName);
-				return ret;
+				return Resources.Load<Sprite>("CharacterIcons/icon_character_" + codeName);
 			}
 		}
 
@@ -79,10 +76,10 @@ namespace WeldeMex
 		/// </summary>
 		public AttackDamageType GetDamageType(AttackPart attackPart)
 		{
-			CharacterDamageTypeMapping ret = damageTypeMapping.GetMapping(attackPart.name);
-			if(ret != null)
+			CharacterDamageTypeMapping mapping = damageTypeMapping.GetMapping(attackPart.name);
+			if(mapping != null)
 			{
-				return ret.damageType;
+				return mapping.damageType;
 			}
 
 			return defaultDamageType;

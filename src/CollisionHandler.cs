@@ -60,19 +60,17 @@ public class CollisionHandler : MonoBehaviour {
 				return;
 			}
 			
-			IHurtable otherHurtable = myHurtable;
+			hitbox.AddHit(myHurtable);
 
-			hitbox.AddHit(otherHurtable);
-
-			BlowParams blowParams = BuildBlowParams(hitbox, hitbox.AttackPart, otherActor, otherHurtable);
+			BlowParams blowParams = BuildBlowParams(hitbox, hitbox.AttackPart, otherActor, myHurtable);
 			// The attacker is notified before the defender takes the blow.
 			otherActor.Life.HandleHit(blowParams);
-			otherHurtable.HandleHurt(blowParams);
+			myHurtable.HandleHurt(blowParams);
 		}
 	}
 
 	private BlowParams BuildBlowParams(Hitbox hitbox, AttackPart attackPart, ActorMover attackingActor, IHurtable defendingHurtable) {
-		BlowParams blowParams = new BlowParams {
+		return new BlowParams {
 			damage = hitbox.Damage,
 			impulse = ComputePushImpulse(hitbox, attackingActor, defendingHurtable),
 			pushDirection = ComputePushDirection(attackingActor, defendingHurtable, hitbox),
@@ -80,7 +78,6 @@ public class CollisionHandler : MonoBehaviour {
 			attacker = attackingActor,
 			attackPart = attackPart
 		};
-		return blowParams;
 	}
 
 	private Vector2 ComputePushDirection(ActorMover attackingActor, IHurtable defendingHurtable, Hitbox hitbox) {
@@ -101,10 +98,9 @@ public class CollisionHandler : MonoBehaviour {
 		return pushDirection;
 	}
 
-	private float ComputePushImpulse(Hitbox hitbox, ActorMover attackingActor, IHurtable defendingActor) {
+	private float ComputePushImpulse(Hitbox hitbox, ActorMover attackingActor, IHurtable defendingHurtable) {
 		// Push grows with defender damage: Push 10, factor 0.5, damage 80 gives 10*0.5*1.8 = 9.
-		float impulse = hitbox.Push * (attackingActor.aCfg.damageToPushFactor * (1f + defendingActor.CurrentDamage / 100f));
-		float computedImpulse = impulse;
+		float computedImpulse = hitbox.Push * (attackingActor.aCfg.damageToPushFactor * (1f + defendingHurtable.CurrentDamage / 100f));
 		
 		if (hitbox.minPushImpulse.On) {
 			// Min is applied before max, so if min exceeds max the result is the max.

@@ -43,8 +43,6 @@ namespace WeldeMex
             else
             {
                 pConfig = allPlayerConfigs.First(pc => pc.PlayerIndex == synchPlayer.plIndex);
-
-                var aa = pConfig.PlayerNumber;
             }
 
             // OnPlayersConnectionUpdate fires after the per-player event, so listeners of the

@@ -23,8 +23,7 @@ namespace WeldeMex
 			get
 			{
 				// The icon file name uses the lower-cased enum name.
-				Sprite ret = Resources.Load<Sprite>("PowerOrbIcons/icon_powerorb_" + powerType.ToString().ToLower());
-				return ret;
+				return Resources.Load<Sprite>("PowerOrbIcons/icon_powerorb_" + powerType.ToString().ToLower());
 			}
 		}
 	}

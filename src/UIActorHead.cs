@@ -60,7 +60,7 @@ namespace WeldeMex
 
             // Adds the world offset before projecting, so the gap above the head scales with
             // camera zoom.
-            Vector2 predictedPositionOnScreen = (Vector2)gameCamera.WorldToScreenPoint(actor.transform.position + (Vector3)offsetFromBody);
+            Vector2 predictedPositionOnScreen = gameCamera.WorldToScreenPoint(actor.transform.position + (Vector3)offsetFromBody);
 
             predictedPositionOnScreen.x -= screenCenter.x;
             predictedPositionOnScreen.y -= screenCenter.y;

@@ -45,8 +45,7 @@ namespace WeldeMex
         public override void PreloadResources()
         {
             poolsDictionary = new Dictionary<string, GameObjectPool>();
-            IEnumerable<PlayerConfig> allPlayingPlayerConfigs = MonoSingleton<GameController>.I.ConnectionsManager.GetAllPlayingPlayerConfigs();
-            foreach (PlayerConfig playerConfig in allPlayingPlayerConfigs)
+            foreach (PlayerConfig playerConfig in MonoSingleton<GameController>.I.ConnectionsManager.GetAllPlayingPlayerConfigs())
             {
                 PreloadCharacter(playerConfig.chosenCharacter);
                 if (verbose)
@@ -86,14 +85,11 @@ namespace WeldeMex
             {
                 Debug.Log("Preloading char " + cConfig.name);
             }
-            Attack[] availableAttacks = cConfig.actorConfig.availableAttacks;
-            foreach (Attack attack in availableAttacks)
+            foreach (Attack attack in cConfig.actorConfig.availableAttacks)
             {
-                AttackPart[] attackParts = attack.GetComponentsInChildren<AttackPart>();
-                foreach (AttackPart attackPart in attackParts)
+                foreach (AttackPart attackPart in attack.GetComponentsInChildren<AttackPart>())
                 {
-                    VfxClip[] attackPartVFXs = GetAttackPartVFXs(cConfig, attackPart);
-                    foreach (VfxClip prefab in attackPartVFXs)
+                    foreach (VfxClip prefab in GetAttackPartVFXs(cConfig, attackPart))
                     {
                         PreloadClip(prefab);
                     }
@@ -101,11 +97,9 @@ namespace WeldeMex
             }
             if (cConfig.ultimateAttack != null)
             {
-                AttackPart[] attackParts = cConfig.ultimateAttack.GetComponentsInChildren<AttackPart>();
-                foreach (AttackPart ultimatePart in attackParts)
+                foreach (AttackPart ultimatePart in cConfig.ultimateAttack.GetComponentsInChildren<AttackPart>())
                 {
-                    VfxClip[] ultimatePartVFXs = GetAttackPartVFXs(cConfig, ultimatePart);
-                    foreach (VfxClip ultimatePrefab in ultimatePartVFXs)
+                    foreach (VfxClip ultimatePrefab in GetAttackPartVFXs(cConfig, ultimatePart))
                     {
                         PreloadClip(ultimatePrefab);
                     }
@@ -122,9 +116,8 @@ namespace WeldeMex
             Debug.Log("PRELOADING " + vfxPrefab.name);
             GeneratePool(vfxPrefab);
             GameObject pooledObject = TakeFromPool(vfxPrefab);
-            pooledObject.gameObject.SetActive(value: true);
-            VfxClip clip = pooledObject.GetComponent<VfxClip>();
-            clip.AutoDestroy();
+            pooledObject.SetActive(true);
+            pooledObject.GetComponent<VfxClip>().AutoDestroy();
         }
 
         /// <summary>

@@ -256,10 +256,9 @@ namespace WeldeMex.Air
                     teamIndex = TeamIndex.NONE
 
                 };
-                int plCount = allPlayers.Count;
                 // Records are only ever appended, so the list count gives each new record a unique
                 // original index.
-                p.originalConnectionIndex = plCount;
+                p.originalConnectionIndex = allPlayers.Count;
                 p.currentConnectionIndex = newConnectionIndex;
                 p.isConnected = true;
                 allPlayers.Add(p);
@@ -274,9 +273,7 @@ namespace WeldeMex.Air
 
             // A new device joining during a match sits out until the match ends, and a device that
             // was already waiting stays waiting.
-            bool wasWaiting = p.isWaiting || (newPlayer && CurrentSectionIsDuringPlay);
-
-            p.isWaiting = wasWaiting;
+            p.isWaiting = p.isWaiting || (newPlayer && CurrentSectionIsDuringPlay);
 
             if (p.isWaiting)
             {
@@ -341,7 +338,7 @@ namespace WeldeMex.Air
             bool mainPlayerPresent = false;
             // Tracks the lowest player number in use; it stays at int.MaxValue when nobody is
             // active.
-            int activePlayers = int.MaxValue;
+            int lowestActiveIndex = int.MaxValue;
 
             for (int i = 0; i < allPlayers.Count; i++)
             {
@@ -354,8 +351,8 @@ namespace WeldeMex.Air
 
                 if (newIndex != -1)
                 {
-                    activePlayers = Mathf.Min(activePlayers, newIndex);
-                    Debug.Log("We have a player with conn index " + newIndex + " making papable " + activePlayers);
+                    lowestActiveIndex = Mathf.Min(lowestActiveIndex, newIndex);
+                    Debug.Log("We have a player with conn index " + newIndex + " making papable " + lowestActiveIndex);
                 }
                 if (newIndex == 0)
                 {
@@ -373,7 +370,7 @@ namespace WeldeMex.Air
                     // With no one at index 0, numbers are shifted down so the lowest active player
                     // becomes index 0, the new main player. Example: numbers 2 and 3 become 0 and
                     // 1.
-                    newIndex = newIndex - activePlayers;
+                    newIndex = newIndex - lowestActiveIndex;
                 }
                 if (allPlayers[i].isWaiting)
                 {
